@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RarityControl : MonoBehaviour 
+{
+    public RarityNames Rarity;
+}

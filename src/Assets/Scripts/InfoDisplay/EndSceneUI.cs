@@ -1,0 +1,71 @@
+using UnityEngine;
+
+public class EndSceneUI : MonoBehaviour 
+{
+    public Texture EndSceneBG;
+    public Font MyFont;
+
+    private Matrix4x4 m_matrix;
+    private int m_myScore;
+    private int m_highScore;
+
+    // Use this for initialization
+    void Start () 
+    {
+        // GUI matrix
+        m_matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity,
+            new Vector3(Screen.width / 1136f, Screen.height / 640f, 1));
+
+        m_myScore = PlayerPrefs.GetInt("CurrentPlayer");
+        m_highScore = PlayerPrefs.GetInt("Highest");
+	}
+	
+	// Update is called once per frame
+	void Update () 
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            SingletonBehavior<SceneManager>.Instance.ChangeScene("OpenScene", true, false);
+        }
+        else if (Input.anyKeyDown)
+        {
+            SingletonBehavior<SceneManager>.Instance.ChangeScene(true, false);
+        }
+    }
+
+    #region Scene-related Method
+
+    void OnGUI()
+    {
+        GUI.matrix = Matrix4x4.identity;
+        GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height),
+            EndSceneBG);
+
+        GUI.matrix = m_matrix;
+
+        GUIStyle style = new GUIStyle();
+        style.font = MyFont;
+        style.fontSize = 64;
+        style.alignment = TextAnchor.MiddleCenter;
+        style.normal.textColor = Color.yellow;
+        Rect labelRect = new Rect(1136 / 4, 80, 1136 / 2, 320);
+        GUI.Label(labelRect, "total damage: $ " + m_myScore.ToString(), style);
+        // highest score
+        if (m_highScore > m_myScore)
+        {
+            style.normal.textColor = Color.white;
+        }
+        labelRect.y = 160;
+        style.fontSize = 54;
+        GUI.Label(labelRect, "all time best: $ " + m_highScore.ToString(), style);
+
+        // hint
+        GUIStyle smallStyle = new GUIStyle(style);
+        smallStyle.fontSize = 48;
+        smallStyle.normal.textColor = Color.white;
+        Rect hintRect = new Rect(1136f / 5, 448, 1136f * 3 / 5, 128);
+        GUI.Label(hintRect, "press any key to rekindle", smallStyle);
+    }
+
+    #endregion
+}

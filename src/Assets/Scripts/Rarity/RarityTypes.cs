@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum RarityNames
+{
+    Common, 
+    Uncommon,
+    Rare,
+    Epic,
+     Legendary
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum SpecialObjectTextType
+{
+	None,
+	OtherFlames,
+	GoTThrone,
+	PrototypeCameo,
+    AdditionalInstructions,
+    DeathByWater,
+	Xmas
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum TextType {
+	Death,
+	Return,
+	SpecialObject,
+	Universe
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public delegate void BlockGenerateEvent(EnvironmentModel environment, float leftBound, float rightBound);
+public delegate void PositionUpdateEvent(Vector3 position);
+public delegate void ScaleChangeEvent(WorldScales fromScale, WorldScales toScale);

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public delegate void HorizontalEvent(int direction, float speedPercent);
