@@ -406,9 +406,9 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 			// refer to conditions
 			List<GameObject> restricted = new List<GameObject>();
 			foreach(GameObject blockPrefab in blockPrefabs) {
-				BlockControl bc = blockPrefab.GetComponent<BlockControl>();
-				if(bc != null &&
-				   BlockConditionModel.IsConditionSatisfied(CurrentGameState, SingletonBehavior<TemperatureManager>.Instance.CurrentTemp, bc.BlockCondition)) {
+				BlockControl prefabControl = blockPrefab.GetComponent<BlockControl>();
+				if(prefabControl != null &&
+				   BlockConditionModel.IsConditionSatisfied(CurrentGameState, SingletonBehavior<TemperatureManager>.Instance.CurrentTemp, prefabControl.BlockCondition)) {
 					restricted.Add(blockPrefab);
 				}
 			}

@@ -1,0 +1,58 @@
+// The host's part: plays a build from its first scene, reading commands from a script or standard input.
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string build = args.Length > 0 ? args[0] : "burning";
+        TextReader input = args.Length > 1 ? new StreamReader(args[1]) : Console.In;
+        Player.Output = Console.Out;
+        if (build == "jam") JamScenes.Register();
+        else if (build == "burning") BurningScenes.Register();
+        else
+        {
+            Console.Error.WriteLine("usage: dotnet run --project example -- [burning|jam] [SCRIPT]");
+            return 2;
+        }
+        Application.LoadLevel(0);
+        Player.Frame();
+        string line;
+        while (!Player.HasQuit && (line = input.ReadLine()) != null)
+        {
+            Run(line.Trim());
+        }
+        return 0;
+    }
+
+    // One command: wait N, press KEY, hold KEY N, click X Y, touch X Y N, look, # comment.
+    public static void Run(string line)
+    {
+        string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#")) return;
+        Console.WriteLine("> " + line);
+        switch (w[0])
+        {
+            case "wait": Player.Frames(int.Parse(w[1])); break;
+            case "press": Player.Press(Key(w[1])); break;
+            case "hold": Player.Hold(Key(w[1]), int.Parse(w[2])); break;
+            case "click": Player.Click(float.Parse(w[1]), float.Parse(w[2])); break;
+            case "touch": Player.Touch(float.Parse(w[1]), float.Parse(w[2]), int.Parse(w[3])); break;
+            case "look": Look(); break;
+            default: Console.WriteLine("unknown command: " + w[0]); break;
+        }
+    }
+
+    private static KeyCode Key(string name) { return Enum.Parse<KeyCode>(name, true); }
+
+    private static void Look()
+    {
+        foreach (SpriteRenderer sr in Object.FindObjectsOfType(typeof(SpriteRenderer)))
+        {
+            if (sr.enabled && sr.sprite != null)
+            {
+                Console.WriteLine("  " + sr.name + " at " + sr.transform.position + ": " + sr.sprite.name);
+            }
+        }
+    }
+}
