@@ -179,16 +179,14 @@ public static class BurningScenes
                 Player.AddResource(FlammableManager.BLOCK_ROOT + hero, Block(type + " Hero Block", scale, type, true));
                 Player.AddResource(FlammableManager.FLAMMABLE_ROOT + normal, Flammable(type + " Junk", scale, 0.6f, 0.6f, 10, 10f, RarityNames.Common));
                 Player.AddResource(FlammableManager.FLAMMABLE_ROOT + normal, Flammable(type + " Goods", scale, 0.8f, 1f, 50, 40f, RarityNames.Uncommon));
-                GameObject treasure = Flammable(type + " Treasure", scale, 1f, 0.8f, 200, 60f, RarityNames.Rare);
-                treasure.GetComponent<FlammableObjectControl>().TempThreshold = FlammabilityTier.TIER2;
-                treasure.GetComponent<FlammableObjectControl>().CurrentState = FlammableStates.NOTFLAMMABLE;
-                Player.AddResource(FlammableManager.FLAMMABLE_ROOT + normal, treasure);
+                Player.AddResource(FlammableManager.FLAMMABLE_ROOT + normal, Tiered(type + " Treasure", scale));
                 if (scale != WorldScales.SCALE4)
                 {
                     Player.AddResource(FlammableManager.FLAMMABLE_ROOT + hero, Trigger(type + " Heart", scale));
                 }
             }
         }
+        Player.AddResource(FlammableManager.BLOCK_ROOT + WorldScales.SCALE1 + "/" + FlammableManager.NORMAL_DIR + BlockType.InsideHouse, Attic());
         string house = FlammableManager.FLAMMABLE_ROOT + WorldScales.SCALE1 + "/" + FlammableManager.NORMAL_DIR;
         Player.AddResource(house + BlockType.InsideHouse, Table());
         Player.AddResource(house + BlockType.InsideHouse, Mover<HangingBehavior>("Ceiling Lamp"));
@@ -210,7 +208,7 @@ public static class BurningScenes
     // A block 7.11 x 4 units at its scale, standing on its ground; the slot spans it above the ground.
     public static GameObject Block(string name, WorldScales scale, BlockType type, bool isHero)
     {
-        float s = (int)scale, w = 7.111111f * s, h = 4f * s;
+        float s = (int)scale, w = 7.111111f * s, h = (type == BlockType.OuterSpace ? 1.5f : 4f) * s;
         GameObject go = Player.Prefab(name);
         Art.Sprite(go, Art.Sprite(type + " Wall", w, h, 0.5f, 0f));
         BlockControl block = go.AddComponent<BlockControl>();
@@ -234,6 +232,17 @@ public static class BurningScenes
         return go;
     }
 
+    // Once the game runs and the house is warm: no balloons, and of what has tags, furniture only.
+    public static GameObject Attic()
+    {
+        GameObject go = Block("Attic Block", WorldScales.SCALE1, BlockType.InsideHouse, false);
+        BlockControl block = go.GetComponent<BlockControl>();
+        block.BlockCondition = new BlockConditionModel { States = new List<GameStates> { GameStates.REGULAR }, MinTemp = 5 };
+        block.Slots[0].BannedFlammables = new ListOfStrings { Strings = new List<string> { "Balloon" } };
+        block.Slots[0].PrioritizedTags = new List<TagModel> { new TagModel { Tag = ObjectTag.furniturebuilding } };
+        return go;
+    }
+
     // A flammable of w x h units before its scale, with its fire, burnt and burning looks.
     public static GameObject Flammable(string name, WorldScales scale, float w, float h, int price, float mass, RarityNames rarity)
     {
@@ -253,6 +262,15 @@ public static class BurningScenes
         return go;
     }
 
+    // A rare thing that burns only once the temperature reaches its tier.
+    public static GameObject Tiered(string name, WorldScales scale)
+    {
+        GameObject go = Flammable(name, scale, 1f, 0.8f, 200, 60f, RarityNames.Rare);
+        go.GetComponent<FlammableObjectControl>().TempThreshold = FlammabilityTier.TIER2;
+        go.GetComponent<FlammableObjectControl>().CurrentState = FlammableStates.NOTFLAMMABLE;
+        return go;
+    }
+
     // The object that takes the world to the next scale once the top temperature is reached.
     public static GameObject Trigger(string name, WorldScales scale)
     {
@@ -260,6 +278,7 @@ public static class BurningScenes
         FlammableObjectControl control = go.GetComponent<FlammableObjectControl>();
         control.IsTriggerNextScale = true;
         control.CurrentState = FlammableStates.NOTFLAMMABLE;
+        control.FlammableInfo.Fuel = 3 * FlammableManager.MAX_FUEL;
         control.explosionSprite = SpritePrefab("Explosion", 3f, 3f);
         return go;
     }
@@ -268,6 +287,7 @@ public static class BurningScenes
     public static GameObject Table()
     {
         GameObject go = Flammable("Table", WorldScales.SCALE1, 1.6f, 0.6f, 80, 50f, RarityNames.Uncommon);
+        go.AddComponent<TagControl>().Tags = new List<ObjectTag> { ObjectTag.furniturebuilding };
         GameObject top = Art.Object("Tabletop", go.transform, 0f, 0.4f);
         top.tag = "Flammable";
         Art.Sprite(top, Art.Sprite("Tabletop", 1.8f, 0.2f));
@@ -286,7 +306,11 @@ public static class BurningScenes
     public static GameObject Mover<T>(string name, WorldScales scale = WorldScales.SCALE1) where T : AutoBehavior
     {
         GameObject go = Flammable(name, scale, 0.5f, 0.5f, 120, 20f, RarityNames.Common);
-        if (typeof(T) == typeof(HangingBehavior)) go.AddComponent<HingeJoint2D>();
+        if (typeof(T) == typeof(HangingBehavior))
+        {
+            go.AddComponent<HingeJoint2D>();
+            go.AddComponent<TagControl>().Tags = new List<ObjectTag> { ObjectTag.hanging };
+        }
         go.AddComponent<T>();
         FlammableObjectControl control = go.GetComponent<FlammableObjectControl>();
         control.IsStartAsleep = false;

@@ -74,6 +74,7 @@ public static class JamScenes
         GameObject lamp = Art.Object("Light", null, 6f, 7.5f);
         Art.Sprite(lamp, Art.Sprite("Light", 1f, 1f));
         Art.Box(lamp, true);
+        Art.Source(lamp, null, false, false);
         LightControl light = lamp.AddComponent<LightControl>();
         light.BGMPlayer = bgm;
         light.LightPlayer = lightPlayer;
@@ -122,6 +123,7 @@ public static class JamScenes
         {
             c.Fires[i] = Art.Object("Fire" + i, go.transform, -w / 2f + w * (i + 0.5f) / c.Fires.Length, h / 2f + 0.2f);
             c.Fires[i].AddComponent<ParticleSystem>();
+            Art.Sprite(c.Fires[i], Art.Sprite("Fire", 0.3f, 0.4f));
             c.Fires[i].SetActive(false);
         }
         return c;

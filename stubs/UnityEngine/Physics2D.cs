@@ -161,6 +161,8 @@ namespace UnityEngine
     {
         public const float GRAVITY = -9.81f;
         public const float TOUCH = 0.001f;
+        public const float NEAR = 0.1f;
+        public const float STEP = 0.25f;
         public const float ROLLING_RESISTANCE = 0.97f;
 
         private sealed class Shape
@@ -192,26 +194,34 @@ namespace UnityEngine
             List<Shape> shapes = live.OfType<Collider2D>().Where(c => c.enabled)
                 .Select(c => new Shape { Collider = c, Body = c.attachedRigidbody, Bounds = c.bounds })
                 .OrderBy(s => s.Bounds.min.x).ToList();
-            Dictionary<KeyValuePair<Collider2D, Collider2D>, Pair> contacts = new Dictionary<KeyValuePair<Collider2D, Collider2D>, Pair>();
+            List<Pair> near = new List<Pair>();
             for (int i = 0; i < shapes.Count; i++)
             {
                 Shape a = shapes[i];
-                for (int j = i + 1; j < shapes.Count && shapes[j].Bounds.min.x <= a.Bounds.max.x + TOUCH; j++)
+                for (int j = i + 1; j < shapes.Count && shapes[j].Bounds.min.x <= a.Bounds.max.x + NEAR; j++)
                 {
                     Shape b = shapes[j];
                     if ((a.Body == null && b.Body == null) || a.Body == b.Body) continue;
                     bool trigger = a.Collider.isTrigger || b.Collider.isTrigger;
                     if (!trigger && !IsDynamic(a.Body) && !IsDynamic(b.Body)) continue;
-                    if (Overlap(a.Bounds, b.Bounds, 0) < -TOUCH || Overlap(a.Bounds, b.Bounds, 1) < -TOUCH) continue;
-                    contacts[Key(a.Collider, b.Collider)] = new Pair { A = a, B = b, IsTrigger = trigger };
+                    if (Overlap(a.Bounds, b.Bounds, 0) >= -NEAR && Overlap(a.Bounds, b.Bounds, 1) >= -NEAR) near.Add(new Pair { A = a, B = b, IsTrigger = trigger });
                 }
             }
 
-            foreach (Pair p in contacts.Values.Where(p => !p.IsTrigger))
+            // Pushed out first, so that what rests on something stays in touch with it.
+            foreach (Pair p in near.Where(p => !p.IsTrigger))
             {
-                if (p.A.Body != null && p.A.Body.IsMoving) Wake(p.B.Body);
-                if (p.B.Body != null && p.B.Body.IsMoving) Wake(p.A.Body);
                 Resolve(p.A, p.B);
+            }
+            Dictionary<KeyValuePair<Collider2D, Collider2D>, Pair> contacts = new Dictionary<KeyValuePair<Collider2D, Collider2D>, Pair>();
+            foreach (Pair p in near)
+            {
+                if (p.A.Collider.m_destroyed || p.B.Collider.m_destroyed) continue;
+                Bounds a = p.A.Collider.bounds, b = p.B.Collider.bounds;
+                if (Overlap(a, b, 0) < -TOUCH || Overlap(a, b, 1) < -TOUCH) continue;
+                contacts[Key(p.A.Collider, p.B.Collider)] = p;
+                if (!p.IsTrigger && p.A.Body != null && p.A.Body.IsMoving) Wake(p.B.Body);
+                if (!p.IsTrigger && p.B.Body != null && p.B.Body.IsMoving) Wake(p.A.Body);
             }
 
             Dictionary<KeyValuePair<Collider2D, Collider2D>, Pair> before = s_contacts;
@@ -276,8 +286,9 @@ namespace UnityEngine
         }
 
         // A moving body is pushed out of a collider without a moving body, along the axis of least overlap,
-        // and loses its velocity into the surface; resting on top of it, it rolls with its spin.
-        // Two moving bodies are pushed apart, half each.
+        // and loses its velocity into the surface; resting on top, it rolls with its spin. Two moving bodies
+        // side by side are pushed apart, the lighter one the further, and keep their speed; one on top of
+        // the other is pushed up.
         private static void Resolve(Shape a, Shape b)
         {
             bool aMoves = a.Body != null && a.Body.IsMoving, bMoves = b.Body != null && b.Body.IsMoving;
@@ -285,20 +296,32 @@ namespace UnityEngine
             Bounds ba = a.Collider.bounds, bb = b.Collider.bounds;
             float ox = Overlap(ba, bb, 0), oy = Overlap(ba, bb, 1);
             if (ox <= 0f || oy <= 0f) return;
-            float share = aMoves && bMoves ? 0.5f : 1f;
+            if (!AlongX(ba, bb, ox, oy) && aMoves && bMoves)
+            {
+                aMoves = ba.center.y >= bb.center.y;
+                bMoves = !aMoves;
+            }
+            float share = aMoves && bMoves ? b.Body.mass / (a.Body.mass + b.Body.mass) : 1f;
             if (aMoves) Push(a.Body, ba, bb, ox, oy, share);
-            if (bMoves) Push(b.Body, bb, ba, ox, oy, share);
+            if (bMoves) Push(b.Body, bb, ba, ox, oy, aMoves ? 1f - share : 1f);
+        }
+
+        // Apart along the axis of least overlap; a body rolls up over a bump lower than a quarter of its height.
+        private static bool AlongX(Bounds a, Bounds b, float ox, float oy)
+        {
+            float bump = a.center.y > b.center.y ? a.size.y : b.size.y;
+            return ox < oy && oy > STEP * bump;
         }
 
         private static void Push(Rigidbody2D body, Bounds a, Bounds b, float ox, float oy, float share)
         {
             Vector2 v = body.m_velocity;
             float w = body.m_angularVelocity;
-            if (ox < oy)
+            if (AlongX(a, b, ox, oy))
             {
                 float dir = a.center.x < b.center.x ? -1f : 1f;
                 body.transform.position += new Vector3(dir * ox * share, 0f, 0f);
-                if (v.x * dir < 0f) v.x = 0f;
+                if (v.x * dir < 0f && share == 1f) v.x = 0f;
             }
             else
             {
@@ -331,7 +354,7 @@ namespace UnityEngine
                 float ox = Overlap(a, b, 0), oy = Overlap(a, b, 1);
                 Vector2 point = new Vector2((Mathf.Max(a.min.x, b.min.x) + Mathf.Min(a.max.x, b.max.x)) / 2f,
                     (Mathf.Max(a.min.y, b.min.y) + Mathf.Min(a.max.y, b.max.y)) / 2f);
-                Vector2 normal = ox < oy ? new Vector2(a.center.x < b.center.x ? -1f : 1f, 0f) : new Vector2(0f, a.center.y < b.center.y ? -1f : 1f);
+                Vector2 normal = AlongX(a, b, ox, oy) ? new Vector2(a.center.x < b.center.x ? -1f : 1f, 0f) : new Vector2(0f, a.center.y < b.center.y ? -1f : 1f);
                 ContactPoint2D contact = new ContactPoint2D { point = point, normal = normal, collider = other.Collider, otherCollider = receiver.Collider };
                 arg = new Collision2D
                 {

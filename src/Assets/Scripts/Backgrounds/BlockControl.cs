@@ -92,25 +92,26 @@ public class BlockControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Hand child sprites wholly behind bound to ResourceManager, return whether the block itself is wholly behind it
+    /// Hand child sprites wholly behind bound to ResourceManager, return whether the block and all of its sprites are
+    /// wholly behind it (a child still ahead, such as a flammable rolling on, keeps the block)
     /// </summary>
     public bool DestroySprites(float bound, bool isSpace)
     {
+        bool isAllBehind = true;
         foreach (SpriteRenderer spriteRenderer in GetComponentsInChildren<SpriteRenderer>(true))
         {
-            if (spriteRenderer.gameObject == gameObject || m_handedObjects.Contains(spriteRenderer.gameObject))
+            if (!IsBehind(spriteRenderer, bound, isSpace))
             {
-                continue;
+                isAllBehind = false;
             }
-            if (IsBehind(spriteRenderer, bound, isSpace))
+            else if (spriteRenderer.gameObject != gameObject && !m_handedObjects.Contains(spriteRenderer.gameObject))
             {
                 m_handedObjects.Add(spriteRenderer.gameObject);
                 SingletonBehavior<ResourceManager>.Instance.DestroyObjectAsync(spriteRenderer.gameObject);
             }
         }
 
-        SpriteRenderer ownRenderer = GetComponent<SpriteRenderer>();
-        return ownRenderer != null && IsBehind(ownRenderer, bound, isSpace);
+        return isAllBehind && GetComponent<SpriteRenderer>() != null;
     }
 
     #endregion
