@@ -104,7 +104,7 @@ public static class BurningScenes
         audio.JumpClips = Art.Clips("Jump S1", "Jump S2", "Jump S3", "Jump S4");
         audio.EngulfClips = Art.Clips("Engulf S1", "Engulf S2", "Engulf S3", "Engulf S4");
         audio.ExplosionClips = Art.Clips("Explosion S1", "Explosion S2", "Explosion S3", "Explosion S4");
-        audio.TempUpClips = Art.Clips("Temp Up 0", "Temp Up 1", "Temp Up 2");
+        audio.TempUpClips = Art.Clips("Temp Up 0", "Temp Up 1", "Temp Up 2", "Temp Up 3", "Temp Up 4", "Temp Up 5");
         audio.ObjectClips = Art.Clips(ObjectSoundName.Cat.ToString(), ObjectSoundName.Negative_Objects.ToString());
         audio.ZoneClips = Utility.GetEnumValues<BlockType>().Select(t => Art.Clip(t.ToString())).ToList();
     }

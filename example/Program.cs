@@ -25,7 +25,7 @@ public static class Program
         return 0;
     }
 
-    // One command: wait N, press KEY, hold KEY N, click X Y, touch X Y N, look, # comment.
+    // One command: wait N, press KEY, hold KEY N, click X Y, touch X Y N [TOX TOY], look, # comment.
     public static void Run(string line)
     {
         string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -37,7 +37,10 @@ public static class Program
             case "press": Player.Press(Key(w[1])); break;
             case "hold": Player.Hold(Key(w[1]), int.Parse(w[2])); break;
             case "click": Player.Click(float.Parse(w[1]), float.Parse(w[2])); break;
-            case "touch": Player.Touch(float.Parse(w[1]), float.Parse(w[2]), int.Parse(w[3])); break;
+            case "touch":
+                float x = float.Parse(w[1]), y = float.Parse(w[2]);
+                Player.Touch(x, y, int.Parse(w[3]), w.Length > 5 ? float.Parse(w[4]) : x, w.Length > 5 ? float.Parse(w[5]) : y);
+                break;
             case "look": Look(); break;
             default: Console.WriteLine("unknown command: " + w[0]); break;
         }

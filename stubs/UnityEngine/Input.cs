@@ -44,8 +44,9 @@ namespace UnityEngine
         private sealed class Finger
         {
             public int Id;
-            public Vector2 Position;
-            public int FramesLeft;
+            public Vector2 From;
+            public Vector2 To;
+            public int Frames;
             public int FramesHeld;
         }
 
@@ -76,11 +77,12 @@ namespace UnityEngine
 
         internal static void Click(Vector2 guiPoint) { s_pendingClick = guiPoint; }
 
-        internal static void AddTouch(Vector2 position, int frames)
+        // A finger held for some frames, sliding from one point to another.
+        internal static void AddTouch(Vector2 from, Vector2 to, int frames)
         {
             int id = 0;
             while (s_fingers.Exists(f => f.Id == id)) id++;
-            s_fingers.Add(new Finger { Id = id, Position = position, FramesLeft = frames });
+            s_fingers.Add(new Finger { Id = id, From = from, To = to, Frames = frames });
         }
 
         internal static void BeginFrame()
@@ -93,8 +95,9 @@ namespace UnityEngine
             s_touches = s_fingers.Select(f => new Touch
             {
                 fingerId = f.Id,
-                position = f.Position,
-                phase = f.FramesHeld == 0 ? TouchPhase.Began : (f.FramesLeft == 1 ? TouchPhase.Ended : TouchPhase.Stationary)
+                position = Vector2.Lerp(f.From, f.To, f.Frames > 1 ? (float)f.FramesHeld / (f.Frames - 1) : 1f),
+                phase = f.FramesHeld == 0 ? TouchPhase.Began : (f.FramesHeld == f.Frames - 1 ? TouchPhase.Ended
+                    : (f.From == f.To ? TouchPhase.Stationary : TouchPhase.Moved))
             }).ToArray();
         }
 
@@ -106,10 +109,9 @@ namespace UnityEngine
             }
             foreach (Finger f in s_fingers)
             {
-                f.FramesLeft--;
                 f.FramesHeld++;
             }
-            s_fingers.RemoveAll(f => f.FramesLeft <= 0);
+            s_fingers.RemoveAll(f => f.FramesHeld >= f.Frames);
         }
 
         internal static void Clear()

@@ -383,7 +383,12 @@ namespace UnityEngine
         public static void Release(KeyCode key) { Input.Hold(key, 0); }
         // Pixels from the top left of the screen, as the GUI counts them.
         public static void Click(float x, float y) { Input.Click(new Vector2(x, y)); }
-        public static void Touch(float x, float y, int frames) { Input.AddTouch(new Vector2(x, UnityEngine.Screen.height - y), frames); }
+        public static void Touch(float x, float y, int frames) { Touch(x, y, frames, x, y); }
+        // A finger that slides to (toX, toY) over the frames it is held.
+        public static void Touch(float x, float y, int frames, float toX, float toY)
+        {
+            Input.AddTouch(new Vector2(x, UnityEngine.Screen.height - y), new Vector2(toX, UnityEngine.Screen.height - toY), frames);
+        }
         public static void Gyro(Quaternion attitude) { Input.gyro.attitude = attitude; }
         #endregion
 
