@@ -243,7 +243,7 @@ public static class BurningScenes
         return go;
     }
 
-    // A flammable of w x h units before its scale, with its fire, burnt and burning looks.
+    // A flammable of w x h units before its scale, with its fire, and its black and burning looks.
     public static GameObject Flammable(string name, WorldScales scale, float w, float h, int price, float mass, RarityNames rarity)
     {
         GameObject go = Player.Prefab(name);
@@ -256,7 +256,7 @@ public static class BurningScenes
         go.AddComponent<RarityControl>().Rarity = rarity;
         FlammableObjectControl control = go.AddComponent<FlammableObjectControl>();
         control.FlammableInfo = new FlammableModel { Name = name, Scale = scale, Price = price, Mass = mass, Fuel = FlammableManager.MAX_FUEL };
-        control.NotFlammableSprite = Art.Sprite(name + " (burnt)", w, h);
+        control.NotFlammableSprite = Art.Sprite(name + " (black)", w, h);
         control.OnFireSprite = Art.Sprite(name + " (on fire)", w, h);
         control.CurrentState = FlammableStates.FLAMMABLE;
         return go;
@@ -295,7 +295,7 @@ public static class BurningScenes
         FlammableBabyControl baby = top.AddComponent<FlammableBabyControl>();
         baby.FlammableParent = go.GetComponent<FlammableObjectControl>();
         baby.FlammableSprite = top.GetComponent<SpriteRenderer>().sprite;
-        baby.NotFlammableSprite = Art.Sprite("Tabletop (burnt)", 1.8f, 0.2f);
+        baby.NotFlammableSprite = Art.Sprite("Tabletop (black)", 1.8f, 0.2f);
         baby.OnFireSprite = Art.Sprite("Tabletop (on fire)", 1.8f, 0.2f);
         GameObject slot = Art.Object("Slot", go.transform, 0f, 0.5f);
         Art.Sprite(slot, Art.Sprite("Slot", 1.6f, 0.01f)).enabled = false;
@@ -319,12 +319,15 @@ public static class BurningScenes
         return go;
     }
 
+    // Water: a house object that never burns and goes when the world outgrows it.
     public static GameObject Water(NegativeObjectControl.Type kind, string name, float w, float h, int drain)
     {
-        GameObject go = Player.Prefab(name);
+        GameObject go = Flammable(name, WorldScales.SCALE1, w, h, 0, 0f, RarityNames.Common);
         go.tag = "Water";
-        Art.Sprite(go, Art.Sprite(name, w, h));
-        Art.Box(go);
+        FlammableObjectControl control = go.GetComponent<FlammableObjectControl>();
+        control.CurrentState = FlammableStates.NOTFLAMMABLE_KINEMATIC;
+        control.HasSpecialSound = true;
+        control.SpecialSound = ObjectSoundName.Negative_Objects;
         NegativeObjectControl water = go.AddComponent<NegativeObjectControl>();
         water.NegativeType = kind;
         water.DecreaseSpeed = drain;

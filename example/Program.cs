@@ -54,7 +54,9 @@ public static class Program
         {
             if (sr.enabled && sr.sprite != null)
             {
-                Console.WriteLine("  " + sr.name + " at " + sr.transform.position + ": " + sr.sprite.name);
+                Vector3 scale = sr.transform.lossyScale;
+                Console.WriteLine("  " + sr.name + " at " + sr.transform.position + ": " + sr.sprite.name
+                    + (scale == Vector3.one ? "" : " scaled " + scale) + (sr.color.a == 1f ? "" : " seen " + sr.color.a.ToString("0.00")));
             }
         }
     }

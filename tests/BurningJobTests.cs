@@ -207,7 +207,7 @@ public class BurningJobTests
             BurningScenes.Water(NegativeObjectControl.Type.NegativeArea, "Puddle", 1.4f, 0.2f, 5), match.transform.position.x, 0.1f);
         Game.Frames(20);
         Assert.True(FlammableManager.Instance.CurrentFuel <= fuel - 20 * 5);
-        Assert.Equal(1, puddle.transform.childCount);
+        Assert.Contains(puddle.transform.Cast<Transform>(), t => t.name == "Steam(Clone)");
         Object.Destroy(puddle.gameObject);
         NegativeObjectControl bucket = Game.Place<NegativeObjectControl>(
             BurningScenes.Water(NegativeObjectControl.Type.NegativeObject, "Bucket", 0.4f, 0.4f, 500), 0.9f, 0.2f);
@@ -215,6 +215,7 @@ public class BurningJobTests
         Game.Hold(KeyCode.A, 20);
         Assert.True(bucket.transform.localScale.x < 0.1f);
         Assert.True(FlammableManager.Instance.CurrentFuel <= fuel - 500);
+        Assert.True(Game.Printed("sound: Negative_Objects"));
     }
 
     [Fact]

@@ -65,6 +65,6 @@ public class SceneryRuleTests
             BurningScenes.Flammable("Chair", WorldScales.SCALE1, 0.3f, 0.3f, 40, 10f, RarityNames.Common), -20f, 0.95f);
         Game.Frames(3);
         Assert.Equal(FlammableStates.ONFIRE, chair.CurrentState);
-        Assert.Equal("Tabletop (burnt)", top.sprite.name);
+        Assert.Equal("Tabletop (black)", top.sprite.name);
     }
 }
