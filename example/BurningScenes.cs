@@ -324,6 +324,7 @@ public static class BurningScenes
     {
         GameObject go = Flammable(name, WorldScales.SCALE1, w, h, 0, 0f, RarityNames.Common);
         go.tag = "Water";
+        go.GetComponent<Rigidbody2D>().isKinematic = true;
         FlammableObjectControl control = go.GetComponent<FlammableObjectControl>();
         control.CurrentState = FlammableStates.NOTFLAMMABLE_KINEMATIC;
         control.HasSpecialSound = true;
