@@ -114,7 +114,7 @@ public static class BurningScenes
         CameraManager cameraManager = manager.AddComponent<CameraManager>();
         cameraManager.Wall = wall;
         cameraManager.Backgrounds = new List<BackgroundModel>();
-        foreach (WorldScales scale in new[] { WorldScales.SCALE1, WorldScales.SCALE2, WorldScales.SCALE3, WorldScales.SCALE4 })
+        foreach (WorldScales scale in SCALES)
         {
             GameObject sky = Art.Object("Sky " + scale, camera.transform, 0f, 0f);
             cameraManager.Backgrounds.Add(new BackgroundModel { Scale = scale, BackgroundSprite = Art.Sprite(sky, Art.Sprite("Sky " + scale, 8f, 4.5f)) });

@@ -64,6 +64,11 @@ public static class Game
 
     public static FlammableObjectControl Fire { get { return FlammableManager.Instance.GetOnFireObjects().Single(); } }
 
+    public static CharactorControl Charactor(string name)
+    {
+        return Object.FindObjectsOfType(typeof(CharactorControl)).Cast<CharactorControl>().Single(c => c.name == name);
+    }
+
     public static T Place<T>(GameObject prefab, float x, float y) where T : Component
     {
         GameObject go = Object.Instantiate(prefab, new Vector3(x, y, 0f), Quaternion.identity) as GameObject;

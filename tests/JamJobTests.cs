@@ -3,11 +3,6 @@ using UnityEngine;
 // One test for each job of the jam game, played from its scenes as the player would.
 public class JamJobTests
 {
-    private static CharactorControl Charactor(string name)
-    {
-        return Object.FindObjectsOfType(typeof(CharactorControl)).Cast<CharactorControl>().Single(c => c.name == name);
-    }
-
     private static int FiresShown(CharactorControl c) { return c.Fires.Count(f => f.activeSelf); }
 
     [Fact]
@@ -27,7 +22,7 @@ public class JamJobTests
     {
         Game.Jam(1);
         Game.Frames(5);
-        CharactorControl box = Charactor("Box");
+        CharactorControl box = Game.Charactor("Box");
         Assert.Equal(5, FiresShown(box));
         float x = box.transform.position.x;
         Game.Press(KeyCode.D, 80);
@@ -48,8 +43,8 @@ public class JamJobTests
     {
         Game.Jam(1);
         Game.Frames(5);
-        CharactorControl box = Charactor("Box");
-        CharactorControl calender = Charactor("Calender");
+        CharactorControl box = Game.Charactor("Box");
+        CharactorControl calender = Game.Charactor("Calender");
         for (int i = 0; i < 3; i++) Game.Press(KeyCode.D, 80);
         Assert.True(calender.IsEnabled && box.IsDead);
         Assert.Equal("Obstacle", box.tag);
@@ -71,7 +66,7 @@ public class JamJobTests
         Game.Frames(30);
         Assert.True(Game.Printed("sound: 8-Bit Flame") && Game.Printed("sound: Light Fixture Song"));
         Assert.Equal(0f, GameObject.FindGameObjectWithTag("BGMPlayer").GetComponent<AudioSource>().volume);
-        CharactorControl obstacle = Charactor("Obstacle2");
+        CharactorControl obstacle = Game.Charactor("Obstacle2");
         Assert.Equal("Flammable", obstacle.tag);
         Assert.Equal("White Obstacle", obstacle.GetComponent<SpriteRenderer>().sprite.name);
         Game.Frames(660);
@@ -85,7 +80,7 @@ public class JamJobTests
         Game.Jam(1);
         Game.Frames(5);
         for (int i = 0; i < 5; i++) Game.Press(KeyCode.W, 80);
-        Assert.Equal(0, Charactor("Box").Life);
+        Assert.Equal(0, Game.Charactor("Box").Life);
         Game.Frames(200);
         Assert.Equal(2, Application.loadedLevel);
         Assert.True(Game.Shows("YOUR DAMAGE $ 0") && Game.Shows("HIGH SCORE $ 0"));

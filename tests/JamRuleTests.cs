@@ -3,17 +3,12 @@ using UnityEngine;
 // The jam game's rules behind its jobs: sliding in the air, landing, lit obstacles, the score and quitting.
 public class JamRuleTests
 {
-    private static CharactorControl Charactor(string name)
-    {
-        return Object.FindObjectsOfType(typeof(CharactorControl)).Cast<CharactorControl>().Single(c => c.name == name);
-    }
-
     [Fact]
     public void Box_InTheAirSlidesInsteadOfRolling()
     {
         Game.Jam(1);
         Game.Frames(5);
-        CharactorControl box = Charactor("Box");
+        CharactorControl box = Game.Charactor("Box");
         Game.Press(KeyCode.W, 10);
         Game.Hold(KeyCode.D, 10);
         Assert.Equal(box.JumpSpeed * 0.25f, box.rigidbody2D.velocity.x, 3);
@@ -31,12 +26,12 @@ public class JamRuleTests
         for (int i = 0; i < 3; i++) Game.Press(KeyCode.D, 80);
         Game.Hold(KeyCode.D, 150);
         Game.Frames(150);
-        CharactorControl calender = Charactor("Calender"), obstacle = Charactor("Obstacle1");
+        CharactorControl calender = Game.Charactor("Calender"), obstacle = Game.Charactor("Obstacle1");
         Assert.True(calender.IsDead && obstacle.IsEnabled);
         Assert.Equal(3, calender.Life);
         Game.Frames(660);
         Assert.Equal("Flammable", obstacle.tag);
-        Assert.Equal("Obstacle", Charactor("Obstacle0").tag);
+        Assert.Equal("Obstacle", Game.Charactor("Obstacle0").tag);
     }
 
     [Fact]

@@ -60,7 +60,6 @@ namespace UnityEngine
         }
 
         public static void Label(Rect position, string text, GUIStyle style) { Show(text); }
-        public static void Label(Rect position, string text) { Show(text); }
 
         public static string TextField(Rect position, string text, GUIStyle style)
         {

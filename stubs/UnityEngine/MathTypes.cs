@@ -17,7 +17,6 @@ namespace UnityEngine
         {
             return Axis(0f, 1f, 0f, y) * Axis(1f, 0f, 0f, x) * Axis(0f, 0f, 1f, z);
         }
-        public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
         private static Quaternion Axis(float ax, float ay, float az, float degrees)
         {
@@ -210,7 +209,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0f, 0f, 0f); } }
         public static Color red { get { return new Color(1f, 0f, 0f); } }
         public static Color yellow { get { return new Color(1f, 0.92f, 0.016f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
     }
 
     public static class Mathf
@@ -218,7 +216,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int f) { return Math.Abs(f); }
@@ -235,9 +232,7 @@ namespace UnityEngine
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Asin(float f) { return (float)Math.Asin(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
     }
 
     // One fixed seed, so that runs repeat.
@@ -247,8 +242,6 @@ namespace UnityEngine
         private static System.Random s_random = new System.Random(SEED);
 
         internal static void Reset() { s_random = new System.Random(SEED); }
-
-        public static float value { get { return (float)s_random.NextDouble(); } }
 
         public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
 

@@ -148,7 +148,6 @@ namespace UnityEngine
         {
             return Player.LiveObjects().FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
     }
 
     public class Component : Object
@@ -161,8 +160,6 @@ namespace UnityEngine
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -171,7 +168,6 @@ namespace UnityEngine
 
         public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 
         // What the engine does for its own components when they wake (AudioSource.playOnAwake).
         internal virtual void EngineAwake() { }
@@ -208,7 +204,6 @@ namespace UnityEngine
             return Coroutines.Start(this, (IEnumerator)method.Invoke(this, args), methodName);
         }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
-        public void StopAllCoroutines() { Coroutines.Stop(this, null); }
     }
 
     public class Transform : Component, IEnumerable
@@ -278,9 +273,7 @@ namespace UnityEngine
             if (value != null) value.m_children.Add(this);
         }
 
-        public Transform root { get { return m_parent == null ? this : m_parent.root; } }
         public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return m_children.ToList().GetEnumerator(); }
     }
 

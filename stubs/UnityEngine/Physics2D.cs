@@ -63,7 +63,6 @@ namespace UnityEngine
             m_angularVelocity = 0f;
         }
 
-        public bool IsSleeping() { return m_sleeping; }
         public void WakeUp() { m_sleeping = false; }
 
         // A box's moment of inertia, from the collider's size.
@@ -98,7 +97,7 @@ namespace UnityEngine
             {
                 if (m_hasSize) return m_size;
                 SpriteRenderer sr = GetComponent<SpriteRenderer>();
-                return sr != null && sr.sprite != null ? (Vector2)sr.sprite.bounds.size : Vector2.one;
+                return sr != null && sr.sprite != null ? (Vector2)sr.sprite.bounds.size : new Vector2(1f, 1f);
             }
             set { m_size = value; m_hasSize = true; }
         }
@@ -153,7 +152,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
     }
 
@@ -361,7 +359,6 @@ namespace UnityEngine
                     gameObject = other.Collider.gameObject,
                     collider = other.Collider,
                     otherCollider = receiver.Collider,
-                    rigidbody = other.Body,
                     contacts = new[] { contact },
                 };
             }

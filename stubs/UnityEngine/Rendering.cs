@@ -19,7 +19,6 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
     }
 
@@ -58,7 +57,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         [field: SerializeField]
         public Material[] materials { get; set; } = { new Material() };
-        public Material material { get { return materials[0]; } set { materials[0] = value; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
@@ -88,8 +86,6 @@ namespace UnityEngine
     {
         [field: SerializeField]
         public float orthographicSize { get; set; } = 5f;
-        [field: SerializeField]
-        public bool orthographic { get; set; } = true;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // The enabled camera tagged MainCamera.

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
         public static float fixedDeltaTime { get { return Player.FRAME_TIME; } }
-        public static float time { get { return (float)s_time; } }
         public static float realtimeSinceStartup { get { return (float)s_realtime; } }
         public static int frameCount { get; private set; }
 
@@ -89,7 +88,6 @@ namespace UnityEngine
         }
         public static void SetInt(string key, int value) { s_values[key] = value; }
         public static void DeleteAll() { s_values.Clear(); }
-        public static void Save() { }
     }
 
     public static class Resources
