@@ -16,9 +16,7 @@ public static class BurningScenes
     #region Scenes
     public static void BuildOpenScene()
     {
-        Art.Camera(0f, 0f, CameraManager.DEFAULT_SIZE);
-        AddSceneManager(null);
-        OpenSceneUI ui = new GameObject("OpenSceneUI").AddComponent<OpenSceneUI>();
+        OpenSceneUI ui = Menu<OpenSceneUI>();
         ui.MyFont = Art.Font;
         ui.OpenSceneBG = Art.Texture("OpenSceneBG");
         ui.OptionBG = Art.Texture("OptionBG");
@@ -29,20 +27,24 @@ public static class BurningScenes
 
     public static void BuildLoadingScene()
     {
-        Art.Camera(0f, 0f, CameraManager.DEFAULT_SIZE);
-        AddSceneManager(null);
-        LoadingSceneUI ui = new GameObject("LoadingSceneUI").AddComponent<LoadingSceneUI>();
+        LoadingSceneUI ui = Menu<LoadingSceneUI>();
         ui.MyFont = Art.Font;
         ui.LoadingSceneBGPC = Art.Texture("LoadingSceneBG");
     }
 
     public static void BuildEndScene()
     {
-        Art.Camera(0f, 0f, CameraManager.DEFAULT_SIZE);
-        AddSceneManager(null);
-        EndSceneUI ui = new GameObject("EndSceneUI").AddComponent<EndSceneUI>();
+        EndSceneUI ui = Menu<EndSceneUI>();
         ui.MyFont = Art.Font;
         ui.EndSceneBG = Art.Texture("EndSceneBG");
+    }
+
+    // A screen of menus: the camera, the scene manager and the screen's own script.
+    private static T Menu<T>() where T : MonoBehaviour
+    {
+        Art.Camera(0f, 0f, CameraManager.DEFAULT_SIZE);
+        AddSceneManager(null);
+        return new GameObject(typeof(T).Name).AddComponent<T>();
     }
 
     public static void BuildMainScene()
