@@ -89,33 +89,28 @@ namespace UnityEngine
         private Vector2 m_size;
         [SerializeField]
         private bool m_hasSize;
-
-        // By default the sprite's size.
-        public Vector2 size
-        {
-            get
-            {
-                if (m_hasSize) return m_size;
-                SpriteRenderer sr = GetComponent<SpriteRenderer>();
-                return sr != null && sr.sprite != null ? (Vector2)sr.sprite.bounds.size : new Vector2(1f, 1f);
-            }
-            set { m_size = value; m_hasSize = true; }
-        }
-
         [SerializeField]
         private Vector2 m_offset;
         [SerializeField]
         private bool m_hasOffset;
 
+        // By default the sprite's size and centre.
+        public Vector2 size
+        {
+            get { return m_hasSize ? m_size : (Vector2)SpriteBounds().size; }
+            set { m_size = value; m_hasSize = true; }
+        }
+
         public Vector2 offset
         {
-            get
-            {
-                if (m_hasOffset) return m_offset;
-                SpriteRenderer sr = GetComponent<SpriteRenderer>();
-                return sr != null && sr.sprite != null ? (Vector2)sr.sprite.bounds.center : Vector2.zero;
-            }
+            get { return m_hasOffset ? m_offset : (Vector2)SpriteBounds().center; }
             set { m_offset = value; m_hasOffset = true; }
+        }
+
+        private Bounds SpriteBounds()
+        {
+            SpriteRenderer sr = GetComponent<SpriteRenderer>();
+            return sr != null && sr.sprite != null ? sr.sprite.bounds : new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f));
         }
 
         public override Bounds bounds
