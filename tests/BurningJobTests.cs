@@ -79,6 +79,9 @@ public class BurningJobTests
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         FlammableObjectControl treasure = Game.Place<FlammableObjectControl>(BurningScenes.Tiered("Vase", WorldScales.SCALE1), -3f, 0.4f);
+        GameObject shelf = BurningScenes.Tiered("Shelf", WorldScales.SCALE1);
+        shelf.GetComponent<FlammableObjectControl>().CurrentState = FlammableStates.NOTFLAMMABLE_FIX;
+        FlammableObjectControl fixedShelf = Game.Place<FlammableObjectControl>(shelf, -6f, 0.4f);
         Game.Frames(2);
         Assert.Equal(FlammableStates.NOTFLAMMABLE, treasure.CurrentState);
         TemperatureManager.Instance.SetTemp(6);
@@ -89,6 +92,8 @@ public class BurningJobTests
         Game.Frames(60);
         Assert.Equal(FlammableStates.NOTFLAMMABLE, treasure.CurrentState);
         Assert.True(Game.Shows("[TempBulb0]"));
+        Assert.Equal(FlammableStates.NOTFLAMMABLE_FIX, fixedShelf.CurrentState);
+        Assert.True(fixedShelf.rigidbody2D.fixedAngle);
     }
 
     [Fact]
@@ -105,6 +110,13 @@ public class BurningJobTests
         BlockControl[] blocks = FlammableManager.Instance.BlockHolder.GetComponentsInChildren<BlockControl>();
         Assert.True(blocks.Last().transform.position.x > 45f);
         Assert.True(hills.childCount > 0);
+        AssetsLoader loader = new GameObject("Assets Loader").AddComponent<AssetsLoader>();
+        Game.Frames(20);
+        foreach (List<GameObject> list in loader.GetBlockPrefabs().Values) { list.Clear(); list.Add(BurningScenes.SpritePrefab("Bare", 7f, 1f)); }
+        Application.LoadLevel(SceneManager.MAIN_SCENE);
+        Game.Frames(2);
+        Assert.Contains(FlammableManager.Instance.BlockHolder.Cast<Transform>(), t => t.name.EndsWith("[Bare]"));
+        FlammableManager.Instance.DestroyOldLevels(1000f);
     }
 
     [Fact]

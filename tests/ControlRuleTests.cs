@@ -112,6 +112,14 @@ public class ControlRuleTests
         Player.Touch(600f, 300f, 6, 600f, 100f);
         Game.Frames(7);
         Assert.Equal(Vector2.up, moves.Charges.Single());
+        moves = new Moves(InputManager.TouchScreenScheme.SwipeDrag);
+        FlammableObjectControl match = Game.Fire;
+        Player.Touch(600f, 100f, 6, 600f, 300f);
+        Game.Frames(30);
+        Player.Touch(600f, 300f, 3);
+        Game.Frames(4);
+        Assert.Equal(-Vector2.up, moves.Charges.Single());
+        Assert.True(match.rigidbody2D.velocity.y > 0f);
     }
 
     [Fact]

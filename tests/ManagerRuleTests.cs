@@ -22,6 +22,7 @@ public class ManagerRuleTests
         HashSet<RarityNames> drawn = new HashSet<RarityNames>();
         for (int i = 0; i < 100; i++) drawn.Add(rarity.SelectRarityType(new List<RarityNames> { RarityNames.Common, RarityNames.Rare }));
         Assert.Equal(new HashSet<RarityNames> { RarityNames.Common, RarityNames.Rare }, drawn);
+        for (int i = 0; i < 50; i++) Assert.Equal(RarityNames.Rare, rarity.SelectRarityType(new List<RarityNames> { RarityNames.Rare }));
         rarity.RarityGroups.ForEach(g => g.Probability = 0f);
         rarity.UpdateRarity();
         Assert.Equal(100f, rarity.RarityGroups[0].Probability);

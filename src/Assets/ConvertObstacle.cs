@@ -34,6 +34,7 @@ public class ConvertObstacleControl : MonoBehaviour {
 		if (!charactor.IsEnabled) {
 			spriteRenderer.sprite = blackSprite;
 			gameObject.tag = "Obstacle";
+			isConverting=false;
 		}
 	}
 }

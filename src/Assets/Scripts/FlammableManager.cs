@@ -512,7 +512,7 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 
 			EnvironmentModel newEnviron = new EnvironmentModel (m_currentEnvironment);
 			BlockControl bc = newBlock.GetComponent<BlockControl>();
-			m_inGameBlocks.Add(bc);
+			if (bc != null) m_inGameBlocks.Add(bc);
 
 			// generate flammable objects
 			if (!IsDebugMode && bc != null) {

@@ -72,7 +72,9 @@ public class NegativeObjectControl : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D col)
     {
-        if (NegativeType == Type.NegativeArea && DouseParticle != null)
+        FlammableObjectControl flammable = col.gameObject.GetComponent<FlammableObjectControl>();
+        if (NegativeType == Type.NegativeArea && DouseParticle != null && col.gameObject.tag.Equals("Flammable")
+            && flammable != null && flammable.CurrentState.Equals(FlammableStates.ONFIRE))
         {
             GameObject douse = Instantiate(DouseParticle, col.transform.position, transform.rotation) as GameObject;
             douse.transform.parent = transform;

@@ -390,7 +390,7 @@ public class CameraManager : SingletonBehavior<CameraManager> {
             int maxSpaceBackgroundCount = Mathf.Min(SpaceBackgrounds.Count, SpaceHeights.Count);
             if (maxSpaceBackgroundCount < SpaceHeights.Count) {
                 for (int i = 0; i < maxSpaceBackgroundCount; i++) {
-                    if (ScaleManager.Instance.CurrentScale < WorldScales.SCALE2) {
+                    if (ScaleManager.Instance.CurrentScale < WorldScales.SCALE3) {
                         SpaceBackgrounds[i].gameObject.SetActive(false);
                     } else if (ScaleManager.Instance.CurrentScale == WorldScales.SCALE3) {
                         SpaceBackgrounds[i].gameObject.SetActive(true);

@@ -130,6 +130,7 @@ public class FlammableObjectControl : MonoBehaviour
     public int RollFuelCost = 75;       // Cost when rolling too fast.
     public int JumpFuelCost = 300;      // Cost when jump.
     public FlammabilityTier TempThreshold; // Temperature threshold of automatical burning.
+    private FlammableStates m_nonFlammableState = FlammableStates.NOTFLAMMABLE; // The state to return to when it cools down.
     public static readonly Dictionary<String, int> TempThresholds = new Dictionary<string, int>
     {
         { FlammabilityTier.TIER1.ToString(), 0 },
@@ -308,6 +309,7 @@ public class FlammableObjectControl : MonoBehaviour
         if(!this.CurrentState.Equals(FlammableStates.ONFIRE)) return;
         this.m_oneFullJump = false;
         this.m_charge = false;
+        this.m_jumpDirection = Vector2.up;
         if(this.m_jumpCounter < this.m_maxJumpTimes) {
             ++this.m_jumpCounter;
             this.m_jumpingTimer = 0.0f;
@@ -416,12 +418,13 @@ public class FlammableObjectControl : MonoBehaviour
         if(TempThresholds[this.TempThreshold.ToString()] > 0) {
             if(SingletonBehavior<TemperatureManager>.Instance.CurrentTemp >= TempThresholds[this.TempThreshold.ToString()]) {
                 if(IsNonFlammable(this.CurrentState)) {
+                    this.m_nonFlammableState = this.CurrentState;
                     this.CurrentState = FlammableStates.FLAMMABLE;
                     SingletonBehavior<FlammableManager>.Instance.UpdateNonFlammableObject(this, false);
                     SingletonBehavior<FlammableManager>.Instance.UpdateFlammableObject(this, true);
                 }
             } else if(IsFlammable(this.CurrentState)) {
-                this.CurrentState = FlammableStates.NOTFLAMMABLE;
+                this.CurrentState = this.m_nonFlammableState;
                 SingletonBehavior<FlammableManager>.Instance.UpdateFlammableObject(this, false);
                 SingletonBehavior<FlammableManager>.Instance.UpdateNonFlammableObject(this, true);
             }
@@ -431,12 +434,13 @@ public class FlammableObjectControl : MonoBehaviour
         if(this.IsTriggerNextScale && this.FlammableInfo.Scale == SingletonBehavior<ScaleManager>.Instance.CurrentScale) {
             if(SingletonBehavior<TemperatureManager>.Instance.CurrentTemp >= SingletonBehavior<TemperatureManager>.Instance.MaxTemp) {
                 if(IsNonFlammable(this.CurrentState)) {
+                    this.m_nonFlammableState = this.CurrentState;
                     this.CurrentState = FlammableStates.FLAMMABLE;
                     SingletonBehavior<FlammableManager>.Instance.UpdateNonFlammableObject(this, false);
                     SingletonBehavior<FlammableManager>.Instance.UpdateFlammableObject(this, true);
                 }
             } else if(IsFlammable(this.CurrentState)) {
-                this.CurrentState = FlammableStates.NOTFLAMMABLE;
+                this.CurrentState = this.m_nonFlammableState;
                 SingletonBehavior<FlammableManager>.Instance.UpdateFlammableObject(this, false);
                 SingletonBehavior<FlammableManager>.Instance.UpdateNonFlammableObject(this, true);
             }

@@ -36,8 +36,8 @@ public class InputManager : SingletonBehavior<InputManager>
     private static TouchScreenScheme m_touchScheme = TouchScreenScheme.BinaryPad;
 
     // Pad position.
-    private static Vector2 m_defaultPadPos = new Vector2(PAD_CENTER_X * Screen.width, Screen.height * 0.8f);
-    private static Vector2 m_defaultJumpPos = new Vector2((1f - PAD_CENTER_X) * Screen.width, Screen.height * 0.8f);
+    private static Vector2 m_defaultPadPos { get { return new Vector2(PAD_CENTER_X * Screen.width, Screen.height * 0.8f); } }
+    private static Vector2 m_defaultJumpPos { get { return new Vector2((1f - PAD_CENTER_X) * Screen.width, Screen.height * 0.8f); } }
 
     public static TouchScreenScheme TouchScheme
     {
@@ -448,7 +448,7 @@ public class InputManager : SingletonBehavior<InputManager>
 
         foreach (Touch t in touches)
         {
-            if (t.position.x / Screen.width < 0.5f)
+            if (t.position.x / Screen.width < 0.5f || t.fingerId == m_currentFingerId || t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
             {
                 continue;
             }

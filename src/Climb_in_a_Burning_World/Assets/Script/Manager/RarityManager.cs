@@ -103,7 +103,13 @@ public class RarityManager : SingletonBehavior<RarityManager>
             return RarityNames.Common;
         }
 
-        float i = Random.Range(0f, 100f);
+        // Roll within the allowed rarities only
+        float allowed = 0f;
+        foreach (var group in RarityGroups)
+        {
+            if (names.Contains(group.Name)) allowed += group.Probability;
+        }
+        float i = Random.Range(0f, allowed);
 
         foreach (var group in RarityGroups)
         {
@@ -111,7 +117,7 @@ public class RarityManager : SingletonBehavior<RarityManager>
             {
                 return group.Name;
             }
-            else
+            else if (names.Contains(group.Name))
             {
                 i -= group.Probability;
             }
