@@ -11,7 +11,7 @@ public static class Art
     public static Texture2D Texture(string name, int width = 64, int height = 64)
     {
         Texture2D texture;
-        if (!s_textures.TryGetValue(name, out texture))
+        if (!s_textures.TryGetValue(name, out texture) || texture.width < width || texture.height < height)
         {
             texture = new Texture2D(width, height) { name = name };
             s_textures[name] = texture;

@@ -1,4 +1,5 @@
 // The host's part: plays a build from its first scene, reading commands from a script or standard input.
+using System.Globalization;
 using UnityEngine;
 
 public static class Program
@@ -20,7 +21,11 @@ public static class Program
         string line;
         while (!Player.HasQuit && (line = input.ReadLine()) != null)
         {
-            Run(line.Trim());
+            try { Run(line.Trim()); }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+            {
+                Console.WriteLine("bad command: " + e.Message);
+            }
         }
         return 0;
     }
@@ -36,10 +41,10 @@ public static class Program
             case "wait": Player.Frames(int.Parse(w[1])); break;
             case "press": Player.Press(Key(w[1])); break;
             case "hold": Player.Hold(Key(w[1]), int.Parse(w[2])); break;
-            case "click": Player.Click(float.Parse(w[1]), float.Parse(w[2])); break;
+            case "click": Player.Click(Number(w[1]), Number(w[2])); break;
             case "touch":
-                float x = float.Parse(w[1]), y = float.Parse(w[2]);
-                Player.Touch(x, y, int.Parse(w[3]), w.Length > 5 ? float.Parse(w[4]) : x, w.Length > 5 ? float.Parse(w[5]) : y);
+                float x = Number(w[1]), y = Number(w[2]);
+                Player.Touch(x, y, int.Parse(w[3]), w.Length > 5 ? Number(w[4]) : x, w.Length > 5 ? Number(w[5]) : y);
                 break;
             case "look": Look(); break;
             default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -47,6 +52,8 @@ public static class Program
     }
 
     private static KeyCode Key(string name) { return Enum.Parse<KeyCode>(name, true); }
+
+    private static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
 
     private static void Look()
     {
