@@ -113,7 +113,7 @@ public class UIManager : SingletonBehavior<UIManager> {
 				}
 				else {
 					Color tmpColor = BlackSurround.color;
-					float proportion = (float)Mathf.Clamp(DisplayTemp, 0, SingletonBehavior<TemperatureManager>.Instance.MaxTemp) / (float)SingletonBehavior<TemperatureManager>.Instance.MaxTemp;
+					float proportion = (float)Mathf.Clamp(DisplayTemp, 0, SingletonBehavior<TemperatureManager>.Instance.MaxTemp) / SingletonBehavior<TemperatureManager>.Instance.MaxTemp;
 					tmpColor.a = proportion * (MIN_SURROUND_ALPHA-MAX_SURROUND_ALPHA) + MAX_SURROUND_ALPHA;
 					BlackSurround.color = tmpColor;
 				}

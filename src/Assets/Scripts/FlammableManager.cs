@@ -447,7 +447,7 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 
 				m_horizonLevel -= bc2.LeftGround;
 			}
-			Vector3 position = new Vector3((float)m_generateStartPosX, m_horizonLevel, 0f);
+			Vector3 position = new Vector3(m_generateStartPosX, m_horizonLevel, 0f);
 			if(isSpace) {
 				Rect spaceBound = SingletonBehavior<CameraManager>.Instance.SpaceGeneratorBound;
 				position = new Vector3(spaceBound.x, spaceBound.y, 0f);

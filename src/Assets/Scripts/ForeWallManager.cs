@@ -34,7 +34,7 @@ public class ForeWallManager : SingletonBehavior<ForeWallManager>
 						avgFirePosition.x += fo.transform.position.x;
 						avgFirePosition.y += fo.transform.position.y;
 				}
-				avgFirePosition /= (float)fires.Count;
+				avgFirePosition /= fires.Count;
 
 				bool inbound = false;
 				foreach (ForeWallControl fwc in m_foreWalls) {

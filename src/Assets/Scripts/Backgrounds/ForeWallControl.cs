@@ -58,7 +58,7 @@ public class ForeWallControl : MonoBehaviour
         }
 
         if (SingletonBehavior<ScaleManager>.Instance != null &&
-            (WorldScales)SingletonBehavior<ScaleManager>.Instance.CurrentScale > WorldScales.SCALE1)
+            SingletonBehavior<ScaleManager>.Instance.CurrentScale > WorldScales.SCALE1)
         {
             // macro or whatever scale, hide me
             gameObject.SetActive(false);

@@ -378,7 +378,7 @@ public class CameraManager : SingletonBehavior<CameraManager> {
                 } else if (model.Scale == ScaleManager.Instance.CurrentScale) {
                     model.BackgroundSprite.gameObject.SetActive(true);
                     Color toxicColor = model.BackgroundSprite.color;
-					toxicColor.a = (float)UIManager.Instance.DisplayTemp / (float)TemperatureManager.Instance.MaxTemp;
+					toxicColor.a = (float)UIManager.Instance.DisplayTemp / TemperatureManager.Instance.MaxTemp;
                     model.BackgroundSprite.color = toxicColor;
                 } else {
                     model.BackgroundSprite.gameObject.SetActive(false);

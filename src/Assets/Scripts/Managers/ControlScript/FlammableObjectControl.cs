@@ -218,7 +218,7 @@ public class FlammableObjectControl : MonoBehaviour
         this.m_objectScale = (int)(this.FlammableInfo.Scale != 0 ? this.FlammableInfo.Scale : SingletonBehavior<ScaleManager>.Instance.CurrentScale);
         // Change the scale of the object.
         if(!this.IsActualSize)
-            this.transform.localScale = this.m_defaultScale * (int)this.m_objectScale;
+            this.transform.localScale = this.m_defaultScale * this.m_objectScale;
         // A parent object belongs to the next scale.
         if(this.IsTriggerNextScale)
             this.m_objectScale = (int)ScaleManager.GetNextScale((WorldScales)this.m_objectScale);
@@ -662,7 +662,7 @@ public class FlammableObjectControl : MonoBehaviour
 
                     // Generate spark particles at collision position. (start)
                     if(this.sparkFlame != null && points != null && points.Length > 0) {
-                        GameObject sparkObject = Instantiate(this.sparkFlame, (Vector3)points[0].point, this.transform.rotation) as GameObject;
+                        GameObject sparkObject = Instantiate(this.sparkFlame, points[0].point, this.transform.rotation) as GameObject;
                         sparkObject.transform.parent = this.transform;
                         FireParticleControl instantiateFlame = sparkObject.GetComponent<FireParticleControl>();
                         if(instantiateFlame != null)
