@@ -143,16 +143,16 @@ public class TextManager : SingletonBehavior<TextManager> {
         model.Condition = -1;
       }
     }
-    SingletonBehavior<UIManager>.Instance.ShowText(GetTextIds(model, true), 4f, Priority.High);
+    SingletonBehavior<UIManager>.Instance.ShowText(GetTextIds(model, true), UIManager.DEFAULT_TEXT_TIME, Priority.High);
   }
 
   public void CheckSpaceText(int height) {
-    if (height >= 50) {
+    if (height >= FlammableManager.MAX_SPACE_HEIGHT) {
       return;
     }
     TextModel model = new TextModel(TextType.Universe, height);
     if (m_textLinks.ContainsKey(model)) {
-      SingletonBehavior<UIManager>.Instance.ShowText(GetTextIds(model), 5f, Priority.Median);
+      SingletonBehavior<UIManager>.Instance.ShowText(GetTextIds(model), UIManager.SPACE_TEXT_TIME, Priority.Median);
     }
   }
 

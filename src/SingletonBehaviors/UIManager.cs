@@ -105,7 +105,7 @@ public class UIManager : SingletonBehavior<UIManager> {
 	
 	private void Update() {
 		if(Vignette != null) {
-			float realProportion = Mathf.Clamp(DisplayFuel, 0, 10000)/10000f;
+			float realProportion = Mathf.Clamp(DisplayFuel, 0, FlammableManager.MAX_FUEL)/(float)FlammableManager.MAX_FUEL;
 			if(BlackSurround != null) {
 				if(SingletonBehavior<ScaleManager>.Instance.IsInSpace) {
 					if(BlackSurround.gameObject.activeSelf)
@@ -322,7 +322,7 @@ public class UIManager : SingletonBehavior<UIManager> {
 			ss.fontSize = 48;
 			ss.alignment = TextAnchor.UpperLeft;
 			ss.normal.textColor = Color.red;
-			pos = new Rect(5, 5, 1136, 640);
+			pos = new Rect(5, 5, DEFAULT_RES_WIDTH, DEFAULT_RES_HEIGHT);
 			GUI.Label(pos, "CHEATING", ss);
 		}
 		
@@ -377,7 +377,7 @@ public class UIManager : SingletonBehavior<UIManager> {
 		
 		SingletonBehavior<ScoreManager>.Instance.SaveScore();
 		TextManager.CurrentDeathTimes++;
-		SingletonBehavior<SceneManager>.Instance.ChangeScene("MainScene", true, false);
+		SingletonBehavior<SceneManager>.Instance.ChangeScene(SceneManager.MAIN_SCENE, true, false);
 	}
 	
 	private void BackToMenu() {
@@ -385,7 +385,7 @@ public class UIManager : SingletonBehavior<UIManager> {
 		
 		SingletonBehavior<ScoreManager>.Instance.SaveScore();
 		TextManager.CurrentDeathTimes++;
-		SingletonBehavior<SceneManager>.Instance.ChangeScene("OpenScene", true, false);
+		SingletonBehavior<SceneManager>.Instance.ChangeScene(SceneManager.OPEN_SCENE, true, false);
 	}
 	
 	public void ShowFireSprite(Vector3 fromPos) {

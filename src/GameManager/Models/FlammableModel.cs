@@ -20,7 +20,7 @@ public class FlammableModel {
 	[SerializeField]
 	private WorldScales m_scale;
 	public WorldScales Scale {
-		get { if((int)m_scale <= 0 || (int)m_scale >= 10000) Debug.LogError("Some objects don't have a scale!"); return m_scale; }
+		get { if(m_scale <= WorldScales.NONE || m_scale >= WorldScales.SCALE_LAST_VALUE) Debug.LogError("Some objects don't have a scale!"); return m_scale; }
 		set { m_scale = value; }
 	}
 

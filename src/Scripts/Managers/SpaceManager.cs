@@ -30,9 +30,9 @@ public class SpaceManager : SingletonBehavior<SpaceManager> {
   public void ReturnHome() {
     SingletonBehavior<ScoreManager>.Instance.SaveScore();
     TextManager.CurrentReturnTimes++;
-    PlayerPrefs.SetInt("Return", TextManager.CurrentReturnTimes);
-    PlayerPrefs.SetInt("Death", 0);
-    SingletonBehavior<SceneManager>.Instance.ChangeScene("MainScene", true, true);
+    PlayerPrefs.SetInt(TextManager.RETURN_CNT, TextManager.CurrentReturnTimes);
+    PlayerPrefs.SetInt(ScoreManager.DEATH_CHECK, 0);
+    SingletonBehavior<SceneManager>.Instance.ChangeScene(SceneManager.MAIN_SCENE, true, true);
   }
 
   public void SpaceFinished() {
@@ -53,14 +53,14 @@ public class SpaceManager : SingletonBehavior<SpaceManager> {
       if (ofo == null) {
         continue;
       }
-      ofo.MovementLock = 0xff;
+      ofo.MovementLock = FlammableObjectControl.ALL_LOCK;
     }
     List<FlammableObjectControl> flammableObjs = SingletonBehavior<FlammableManager>.Instance.GetFlammableObject();
     foreach (FlammableObjectControl fo in flammableObjs) {
       if (fo == null) {
         continue;
       }
-      fo.MovementLock = 0xff;
+      fo.MovementLock = FlammableObjectControl.ALL_LOCK;
     }
     float currentTime = 0f;
     float startMargin = SingletonBehavior<CameraManager>.Instance.MarginPercentX;
@@ -128,7 +128,7 @@ public class SpaceManager : SingletonBehavior<SpaceManager> {
       go.transform.position = ofo.transform.position + SunOffset;
     }
     m_hasStopped = true;
-    TextModel model = new TextModel(TextType.Universe, 50);
+    TextModel model = new TextModel(TextType.Universe, FlammableManager.MAX_SPACE_HEIGHT);
     SingletonBehavior<UIManager>.Instance.ShowText(TextManager.GetTextIds(model, true), STOP_TIME, Priority.High);
   }
 }

@@ -14,10 +14,10 @@ public class EndSceneUI : MonoBehaviour
     {
         // GUI matrix
         m_matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity,
-            new Vector3(Screen.width / 1136f, Screen.height / 640f, 1));
+            new Vector3(Screen.width / UIManager.DEFAULT_RES_WIDTH, Screen.height / UIManager.DEFAULT_RES_HEIGHT, 1));
 
-        m_myScore = PlayerPrefs.GetInt("CurrentPlayer");
-        m_highScore = PlayerPrefs.GetInt("Highest");
+        m_myScore = PlayerPrefs.GetInt(ScoreManager.CURRENT_SCORE);
+        m_highScore = PlayerPrefs.GetInt(ScoreManager.HIGHEST_SCORE);
 	}
 	
 	// Update is called once per frame
@@ -25,7 +25,7 @@ public class EndSceneUI : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            SingletonBehavior<SceneManager>.Instance.ChangeScene("OpenScene", true, false);
+            SingletonBehavior<SceneManager>.Instance.ChangeScene(SceneManager.OPEN_SCENE, true, false);
         }
         else if (Input.anyKeyDown)
         {
@@ -48,7 +48,7 @@ public class EndSceneUI : MonoBehaviour
         style.fontSize = 64;
         style.alignment = TextAnchor.MiddleCenter;
         style.normal.textColor = Color.yellow;
-        Rect labelRect = new Rect(1136 / 4, 80, 1136 / 2, 320);
+        Rect labelRect = new Rect(UIManager.DEFAULT_RES_WIDTH / 4, 80, UIManager.DEFAULT_RES_WIDTH / 2, 320);
         GUI.Label(labelRect, "total damage: $ " + m_myScore.ToString(), style);
         // highest score
         if (m_highScore > m_myScore)
@@ -63,7 +63,7 @@ public class EndSceneUI : MonoBehaviour
         GUIStyle smallStyle = new GUIStyle(style);
         smallStyle.fontSize = 48;
         smallStyle.normal.textColor = Color.white;
-        Rect hintRect = new Rect(1136f / 5, 448, 1136f * 3 / 5, 128);
+        Rect hintRect = new Rect(UIManager.DEFAULT_RES_WIDTH / 5, 448, UIManager.DEFAULT_RES_WIDTH * 3 / 5, 128);
         GUI.Label(hintRect, "press any key to rekindle", smallStyle);
     }
 

@@ -23,7 +23,7 @@ public class LoadingSceneUI : MonoBehaviour
     {
         // GUI matrix
         m_matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity,
-            new Vector3(Screen.width / 1136f, Screen.height / 640f, 1));
+            new Vector3(Screen.width / UIManager.DEFAULT_RES_WIDTH, Screen.height / UIManager.DEFAULT_RES_HEIGHT, 1));
 	}
 	
     private bool m_doneLoading;
@@ -58,7 +58,7 @@ public class LoadingSceneUI : MonoBehaviour
         style.fontSize = 40;
         style.alignment = TextAnchor.UpperCenter;
         style.normal.textColor = Color.white;
-        Rect labelRect = new Rect(1136 / 4, 70, 1136 / 2, 100);
+        Rect labelRect = new Rect(UIManager.DEFAULT_RES_WIDTH / 4, 70, UIManager.DEFAULT_RES_WIDTH / 2, 100);
         if (!m_doneLoading)
         {
             GUI.Label(labelRect, "lighting the fire...", style);

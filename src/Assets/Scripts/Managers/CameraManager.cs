@@ -227,7 +227,7 @@ public class CameraManager : SingletonBehavior<CameraManager> {
                     m_generatorTriggerX = FlammableManager.Instance.GenerateLevel(false, 0);
                 }
             } else {
-                if (FlammableManager.Instance.CurrentHeight >= 50) {
+                if (FlammableManager.Instance.CurrentHeight >= FlammableManager.MAX_SPACE_HEIGHT) {
                     return;
                 }
                 if (SpaceGeneratorBound.width < 0f) {

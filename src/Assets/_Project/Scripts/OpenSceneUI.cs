@@ -86,7 +86,7 @@ public class OpenSceneUI : MonoBehaviour
 	
 	void Start()
 	{
-		m_matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Screen.width / 1136f, Screen.height / 640f, 1f));
+		m_matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Screen.width / UIManager.DEFAULT_RES_WIDTH, Screen.height / UIManager.DEFAULT_RES_HEIGHT, 1f));
 	}
 	
 	void Update()
@@ -475,7 +475,7 @@ public class OpenSceneUI : MonoBehaviour
 	{
 		if (SingletonBehavior<AssetsLoader>.Instance != null && SingletonBehavior<AssetsLoader>.Instance.DoneLoading)
 		{
-			SingletonBehavior<SceneManager>.Instance.ChangeScene("MainScene", true, false);
+			SingletonBehavior<SceneManager>.Instance.ChangeScene(SceneManager.MAIN_SCENE, true, false);
 		}
 		else
 		{
@@ -490,8 +490,8 @@ public class OpenSceneUI : MonoBehaviour
 		AudioManager.IsSFXEnabled = true;
 		PlayerPrefs.SetInt("SFXEnabled", 1);
 		InputManager.TouchScheme = InputManager.TouchScreenScheme.BinaryPad;
-		PlayerPrefs.SetInt("Return", 0);
-		PlayerPrefs.SetInt("Highest", 0);
+		PlayerPrefs.SetInt(TextManager.RETURN_CNT, 0);
+		PlayerPrefs.SetInt(ScoreManager.HIGHEST_SCORE, 0);
 		m_currentPage = PageType.Options;
 	}
 	

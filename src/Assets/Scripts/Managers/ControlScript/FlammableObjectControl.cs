@@ -679,9 +679,9 @@ public class FlammableObjectControl : MonoBehaviour
 
                     // "Combo"
                     if(SingletonBehavior<UIManager>.Instance.DisplayFuel >= 9000f)
-                        SingletonBehavior<TemperatureManager>.Instance.UpdateTemp(2);
+                        SingletonBehavior<TemperatureManager>.Instance.UpdateTemp(TemperatureManager.FULL_TEMP_DELTA);
                     else
-                        SingletonBehavior<TemperatureManager>.Instance.UpdateTemp(1);
+                        SingletonBehavior<TemperatureManager>.Instance.UpdateTemp(TemperatureManager.HALF_TEMP_DELTA);
 
                     // If the object who set off the burning is the parent of this scale level, release all objects in that level!
                     if(parentComponent.IsTriggerNextScale && SingletonBehavior<ScaleManager>.Instance.CurrentScale == parentComponent.FlammableInfo.Scale) {
@@ -691,7 +691,7 @@ public class FlammableObjectControl : MonoBehaviour
                         // Free all objects, so we should clear temperature.
                         if(SingletonBehavior<AudioManager>.Instance != null)
                             SingletonBehavior<AudioManager>.Instance.PlayExplosionSound((WorldScales)parentComponent.ObjectScale);
-                        SingletonBehavior<TemperatureManager>.Instance.SetTemp(0);
+                        SingletonBehavior<TemperatureManager>.Instance.SetTemp(SCALEUP_TEMP_RESET);
                     }
                 } else
                     parentComponent.CurrentState = FlammableStates.BURNOUT;

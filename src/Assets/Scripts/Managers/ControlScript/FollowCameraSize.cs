@@ -21,7 +21,7 @@ public class FollowCameraSize : MonoBehaviour
         }
 
         if(this.m_mainCamera != null) {
-            float changedScale = m_mainCamera.orthographicSize / 2f;
+            float changedScale = m_mainCamera.orthographicSize / CameraManager.DEFAULT_SIZE;
             if(changedScale > EPS && Mathf.Abs(changedScale - this.m_currentScale) > EPS) {
                 this.transform.localScale = this.transform.localScale / this.m_currentScale * changedScale;
                 this.m_currentScale = changedScale;

@@ -65,7 +65,7 @@ public class ScaleManager : SingletonBehavior<ScaleManager>
             return scale;
         }
         int nextIndex = (index + 1) % scales.Count;
-        if (scales[nextIndex] <= 0 || (int)scales[nextIndex] >= 10000)
+        if (scales[nextIndex] <= WorldScales.NONE || scales[nextIndex] >= WorldScales.SCALE_LAST_VALUE)
         {
             return scale;
         }
@@ -89,7 +89,7 @@ public class ScaleManager : SingletonBehavior<ScaleManager>
             return scale;
         }
         int nextIndex = (index - 1 + scales.Count) % scales.Count;
-        if (scales[nextIndex] <= 0 || (int)scales[nextIndex] >= 10000)
+        if (scales[nextIndex] <= WorldScales.NONE || scales[nextIndex] >= WorldScales.SCALE_LAST_VALUE)
         {
             return scale;
         }
