@@ -45,17 +45,17 @@ public class CharactorControl : MonoBehaviour {
 	void Start () {
 		rigidbody2d = GetComponent<Rigidbody2D> ();
 		spriteRenderer = GetComponent<SpriteRenderer> ();
-		GameObject gameObject = GameObject.FindGameObjectWithTag("MainCamera");
-		if (gameObject != null) {
-			mainCamera=gameObject.GetComponent<CameraFollow>();
+		GameObject cameraObject = GameObject.FindGameObjectWithTag("MainCamera");
+		if (cameraObject != null) {
+			mainCamera=cameraObject.GetComponent<CameraFollow>();
 		}
-		GameObject gameObject1= GameObject.FindGameObjectWithTag ("ScoreSystem");
-		if (gameObject1 != null) {
-			scoreSystem=gameObject1.GetComponent<ScoreSystemControl>();
+		GameObject scoreObject= GameObject.FindGameObjectWithTag ("ScoreSystem");
+		if (scoreObject != null) {
+			scoreSystem=scoreObject.GetComponent<ScoreSystemControl>();
 		}
-		GameObject gameObject2 = GameObject.FindGameObjectWithTag ("AudioManager");
-		if (gameObject2 != null) {
-			audioManager=gameObject2.GetComponent<AudioManagerControl>();	
+		GameObject audioObject = GameObject.FindGameObjectWithTag ("AudioManager");
+		if (audioObject != null) {
+			audioManager=audioObject.GetComponent<AudioManagerControl>();	
 		}
 		isPutOff = new bool[Fires.Length];
 		for (int i = 0; i < isPutOff.Length; i++) {		
@@ -173,8 +173,8 @@ public class CharactorControl : MonoBehaviour {
 			rigidbody2d.velocity=new Vector2(0,flyingSpeed);
 			rigidbody2d.gravityScale=0.1f;
 			isFlying=true;
-			GameObject gameObject=GameObject.FindGameObjectWithTag("CalenderSoundPlayer");
-			audioManager.PlaySound(gameObject,"Calender 2",false);
+			GameObject soundPlayer=GameObject.FindGameObjectWithTag("CalenderSoundPlayer");
+			audioManager.PlaySound(soundPlayer,"Calender 2",false);
 		} else {
 			if(rigidbody2d.velocity.y<0){
 				isFalling=true;

@@ -10,9 +10,9 @@ public class LightControl : MonoBehaviour {
 	private bool isUsed=false;
 	// Use this for initialization
 	void Start () {
-		GameObject gameObject = GameObject.FindGameObjectWithTag ("AudioManager");
-		if (gameObject != null) {
-			audioManager = gameObject.GetComponent<AudioManagerControl> ();
+		GameObject audioObject = GameObject.FindGameObjectWithTag ("AudioManager");
+		if (audioObject != null) {
+			audioManager = audioObject.GetComponent<AudioManagerControl> ();
 		}
 	}
 

@@ -109,10 +109,10 @@ public class TextManager : SingletonBehavior<TextManager> {
       if (wholeList) {
         return m_textLinks[model];
       }
-      int r = Random.Range(0, m_textLinks[model].Count);
-      List<int> lst = new List<int>();
-      lst.Add(m_textLinks[model][r]);
-      return lst;
+      int index = Random.Range(0, m_textLinks[model].Count);
+      List<int> ids = new List<int>();
+      ids.Add(m_textLinks[model][index]);
+      return ids;
     }
     return new List<int>();
   }

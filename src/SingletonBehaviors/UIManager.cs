@@ -252,16 +252,16 @@ public class UIManager : SingletonBehavior<UIManager> {
 		}
 		
 		GUI.matrix = UIMatrix;
-		GUIStyle ss = new GUIStyle();
-		ss.font = MyFont;
-		ss.fontSize = 60;
-		ss.alignment = TextAnchor.MiddleCenter;
-		ss.normal.textColor = Color.black;
+		GUIStyle style = new GUIStyle();
+		style.font = MyFont;
+		style.fontSize = 60;
+		style.alignment = TextAnchor.MiddleCenter;
+		style.normal.textColor = Color.black;
 		pos = new Rect(482, 74, 148, 50);
-		GUI.Label(pos, "$ " + DisplayScore.ToString(), ss);
-		ss.normal.textColor = Color.white;
+		GUI.Label(pos, "$ " + DisplayScore.ToString(), style);
+		style.normal.textColor = Color.white;
 		pos = new Rect(480, 70, 148, 50);
-		GUI.Label(pos, "$ " + DisplayScore.ToString(), ss);
+		GUI.Label(pos, "$ " + DisplayScore.ToString(), style);
 		
 		float displayTempPosX = 340 - (tempBlipSize*170-340)/2;
 		float displayTempPosY = 20 - (tempBlipSize*MAX_FUEL_SCALE-20)/2;
@@ -298,32 +298,32 @@ public class UIManager : SingletonBehavior<UIManager> {
 		}
 		
 		if(m_newControl) {
-			ss.fontSize = 50;
-			ss.normal.textColor = Color.yellow;
-			ss.alignment = TextAnchor.MiddleCenter;
+			style.fontSize = 50;
+			style.normal.textColor = Color.yellow;
+			style.alignment = TextAnchor.MiddleCenter;
 			pos = new Rect(468, 260, 200, 50);
-			GUI.Label(pos, "Current Control Scheme: " + InputManager.TouchScheme.ToString(), ss);
+			GUI.Label(pos, "Current Control Scheme: " + InputManager.TouchScheme.ToString(), style);
 		}
 		
 		if(m_isShowingText && m_pendingTexts != null && m_pendingTexts.Count > 0) {
-			ss.fontSize = 48;
-			ss.alignment = TextAnchor.UpperCenter;
-			ss.wordWrap = true;
-			ss.richText = true;
-			ss.normal.textColor = Color.black;
+			style.fontSize = 48;
+			style.alignment = TextAnchor.UpperCenter;
+			style.wordWrap = true;
+			style.richText = true;
+			style.normal.textColor = Color.black;
 			pos = new Rect(286, 144, 568, 640);
-			GUI.Label(pos, m_pendingTexts[0], ss);
-			ss.normal.textColor = Color.white;
+			GUI.Label(pos, m_pendingTexts[0], style);
+			style.normal.textColor = Color.white;
 			pos = new Rect(284, 140, 568, 640);
-			GUI.Label(pos, m_pendingTexts[0], ss);
+			GUI.Label(pos, m_pendingTexts[0], style);
 		}
 		
 		if(SingletonBehavior<FlammableManager>.Instance.IsInvincible) {
-			ss.fontSize = 48;
-			ss.alignment = TextAnchor.UpperLeft;
-			ss.normal.textColor = Color.red;
+			style.fontSize = 48;
+			style.alignment = TextAnchor.UpperLeft;
+			style.normal.textColor = Color.red;
 			pos = new Rect(5, 5, DEFAULT_RES_WIDTH, DEFAULT_RES_HEIGHT);
-			GUI.Label(pos, "CHEATING", ss);
+			GUI.Label(pos, "CHEATING", style);
 		}
 		
 		GUIStyle buttonStyle = new GUIStyle();
@@ -335,19 +335,19 @@ public class UIManager : SingletonBehavior<UIManager> {
 		// Pause Menu
 		if(SingletonBehavior<PauseMenuManager>.Instance.IsGamePaused && PauseMenu != null) {
 			GUI.DrawTexture(new Rect(568-PauseMenu.width/2, 320-PauseMenu.height/2, PauseMenu.width, PauseMenu.height), PauseMenu);
-			ss.fontSize = 48;
-			ss.alignment = TextAnchor.UpperLeft;
-			ss.normal.textColor = Color.white;
+			style.fontSize = 48;
+			style.alignment = TextAnchor.UpperLeft;
+			style.normal.textColor = Color.white;
 			Rect resumePos = new Rect(472, 265, 180, 60);
 			Rect restartPos = new Rect(472, 345, 180, 60);
 			Rect menuPos = new Rect(472, 425, 180, 60);
-			if(GUI.Button(resumePos, "resume", ss) && Input.touchCount <= 1) {
+			if(GUI.Button(resumePos, "resume", style) && Input.touchCount <= 1) {
 				Resume();
 			}
-			if(GUI.Button(restartPos, "restart", ss) && Input.touchCount <= 1) {
+			if(GUI.Button(restartPos, "restart", style) && Input.touchCount <= 1) {
 				Restart();
 			}
-			if(GUI.Button(menuPos, "menu", ss) && Input.touchCount <= 1) {
+			if(GUI.Button(menuPos, "menu", style) && Input.touchCount <= 1) {
 				BackToMenu();
 			}
 			
@@ -363,8 +363,8 @@ public class UIManager : SingletonBehavior<UIManager> {
 				m_currentSelected = Options.Menu;
 			}
 			
-			Rect temp2 = new Rect(448, 256+((int)m_currentSelected)*80+restartPos.height*0.3f, restartPos.height/SelectedTextureStandAlone.height*SelectedTextureStandAlone.width*0.4f, restartPos.height*0.4f);
-			GUI.DrawTexture(temp2, SelectedTextureStandAlone);
+			Rect selectedRect = new Rect(448, 256+((int)m_currentSelected)*80+restartPos.height*0.3f, restartPos.height/SelectedTextureStandAlone.height*SelectedTextureStandAlone.width*0.4f, restartPos.height*0.4f);
+			GUI.DrawTexture(selectedRect, SelectedTextureStandAlone);
 		}
 	}
 	
@@ -389,12 +389,12 @@ public class UIManager : SingletonBehavior<UIManager> {
 	}
 	
 	public void ShowFireSprite(Vector3 fromPos) {
-		var tGO = Instantiate(FireSpritePrefab, fromPos, Quaternion.identity) as GameObject;
-		tGO.transform.parent = transform;
+		var fireSprite = Instantiate(FireSpritePrefab, fromPos, Quaternion.identity) as GameObject;
+		fireSprite.transform.parent = transform;
 		
-		var tControl = tGO.GetComponent<FireSpriteControl>();
-		if(tControl != null) {
-			tControl.TargetPos = m_currentTempScreenPos;
+		var fireSpriteControl = fireSprite.GetComponent<FireSpriteControl>();
+		if(fireSpriteControl != null) {
+			fireSpriteControl.TargetPos = m_currentTempScreenPos;
 		}
 	}
 	

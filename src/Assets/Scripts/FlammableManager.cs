@@ -237,7 +237,7 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 				fo.CurrentState = FlammableStates.BURNOUT;
 			}
 			// apply explosion force
-			ApplyExplsionForce(centerObject, fo);
+			ApplyExplosionForce(centerObject, fo);
 		}
 
 		foreach(FlammableObjectControl fo in m_flammableObjects) {
@@ -249,13 +249,13 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 				fo.CurrentState = FlammableStates.BURNOUT;
 			}
 			// apply explosion force
-			ApplyExplsionForce(centerObject, fo);
+			ApplyExplosionForce(centerObject, fo);
 		}
 
 		m_flammableObjects.RemoveAll (fo => !fo.CurrentState.Equals(FlammableStates.FLAMMABLE));
 	}
 
-	private void ApplyExplsionForce(FlammableObjectControl center, FlammableObjectControl receiver)
+	private void ApplyExplosionForce(FlammableObjectControl center, FlammableObjectControl receiver)
 	{
 		receiver.CheckAutoBehaviors (AutoBehavior.StopType.Explosion);
 		Vector3 direction = receiver.transform.position - center.transform.position;
@@ -423,29 +423,29 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 
 			int blockIndex = UnityEngine.Random.Range(0, blockPrefabs.Count);
 			GameObject block = blockPrefabs[blockIndex];
-			BlockControl bc2 = block.GetComponent<BlockControl>();
+			BlockControl blockControl = block.GetComponent<BlockControl>();
 
 			float blockStartX = m_generateStartPosX;
 			// add left bound of new environment to tell whether an environment is complete
 			if(!isSpace) {
 				SingletonBehavior<CameraManager>.Instance.AddLeftBound(blockStartX, new EnvironmentModel(m_currentEnvironment), 
-				                                                       (bc2 == null) ? Vector2.zero : new Vector2 (
-				                                                       	m_horizonLevel + bc2.HorizonOffset,
-																		m_horizonLevel + bc2.HorizonOffset - bc2.LeftGround + bc2.RightGround));
+				                                                       (blockControl == null) ? Vector2.zero : new Vector2 (
+				                                                       	m_horizonLevel + blockControl.HorizonOffset,
+																		m_horizonLevel + blockControl.HorizonOffset - blockControl.LeftGround + blockControl.RightGround));
 			}
 
 			// generate block first
 			float blockWidth = 7.111111f * (int)m_currentEnvironment.Scale;
-			if(bc2 != null) {
-				if(bc2.BlockWidth >= 0f) {
+			if(blockControl != null) {
+				if(blockControl.BlockWidth >= 0f) {
 					// adjust block
-					float delta = bc2.BlockWidth;
+					float delta = blockControl.BlockWidth;
 					delta *= 0.99f;
-					blockWidth = delta + bc2.LeftMost;
-					m_generateStartPosX -= bc2.LeftMost;
+					blockWidth = delta + blockControl.LeftMost;
+					m_generateStartPosX -= blockControl.LeftMost;
 				}
 
-				m_horizonLevel -= bc2.LeftGround;
+				m_horizonLevel -= blockControl.LeftGround;
 			}
 			Vector3 position = new Vector3(m_generateStartPosX, m_horizonLevel, 0f);
 			if(isSpace) {
@@ -454,23 +454,23 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 				if(direc < 0) {
 					// left
 					position.x -= spaceBound.width / 2f;
-					if(bc2 != null && bc2.BlockWidth >= 0f) {
-						position.x -= bc2.BlockWidth + bc2.LeftMost;
-						SingletonBehavior<CameraManager>.Instance.SpaceGeneratorBound = new Rect(position.x + bc2.LeftMost + 
-						                                                                                    (spaceBound.width + bc2.BlockWidth) / 2f,
+					if(blockControl != null && blockControl.BlockWidth >= 0f) {
+						position.x -= blockControl.BlockWidth + blockControl.LeftMost;
+						SingletonBehavior<CameraManager>.Instance.SpaceGeneratorBound = new Rect(position.x + blockControl.LeftMost + 
+						                                                                                    (spaceBound.width + blockControl.BlockWidth) / 2f,
 						                                                                         spaceBound.y,
-						                                                                         spaceBound.width + bc2.BlockWidth,
+						                                                                         spaceBound.width + blockControl.BlockWidth,
 						                                                                         spaceBound.height);
 					}
 				} else if(direc > 0) {
 					// right
 					position.x += spaceBound.width / 2f;
-					if(bc2 != null && bc2.BlockWidth >= 0f) {
-						position.x -= bc2.LeftMost;
-						SingletonBehavior<CameraManager>.Instance.SpaceGeneratorBound = new Rect(position.x + bc2.LeftMost + bc2.BlockWidth - 
-						                                                                                    (spaceBound.width + bc2.BlockWidth) / 2f,
+					if(blockControl != null && blockControl.BlockWidth >= 0f) {
+						position.x -= blockControl.LeftMost;
+						SingletonBehavior<CameraManager>.Instance.SpaceGeneratorBound = new Rect(position.x + blockControl.LeftMost + blockControl.BlockWidth - 
+						                                                                                    (spaceBound.width + blockControl.BlockWidth) / 2f,
 						                                                                         spaceBound.y,
-						                                                                         spaceBound.width + bc2.BlockWidth,
+						                                                                         spaceBound.width + blockControl.BlockWidth,
 						                                                                         spaceBound.height);
 					}
 				} else {
@@ -487,17 +487,17 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 					}
 					// up background
 					position.y += spaceBound.height;
-					if(bc2 != null && bc2.BlockWidth >= 0f && bc2.BlockHeight >= 0f) {
-						position.x -= bc2.BlockWidth / 2f + bc2.LeftMost;
-						SingletonBehavior<CameraManager>.Instance.SpaceGeneratorBound = new Rect(position.x + bc2.LeftMost + bc2.BlockWidth / 2f,
+					if(blockControl != null && blockControl.BlockWidth >= 0f && blockControl.BlockHeight >= 0f) {
+						position.x -= blockControl.BlockWidth / 2f + blockControl.LeftMost;
+						SingletonBehavior<CameraManager>.Instance.SpaceGeneratorBound = new Rect(position.x + blockControl.LeftMost + blockControl.BlockWidth / 2f,
 						                                                                         position.y,
-						                                                                         bc2.BlockWidth,
-						                                                                         bc2.BlockHeight);
+						                                                                         blockControl.BlockWidth,
+						                                                                         blockControl.BlockHeight);
 					}
 				}
 				// adjust y
-				if(bc2 != null && bc2.BlockHeight >= 0f) {
-					position.y -= bc2.BottomMost;
+				if(blockControl != null && blockControl.BlockHeight >= 0f) {
+					position.y -= blockControl.BottomMost;
 				}
 			}
 
@@ -536,8 +536,8 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 
 			// update generation
 			m_generateStartPosX += blockWidth;
-			if(bc2 != null) {
-				m_horizonLevel += bc2.RightGround;
+			if(blockControl != null) {
+				m_horizonLevel += blockControl.RightGround;
 			}
 
 			// broadcast signal of new block generated

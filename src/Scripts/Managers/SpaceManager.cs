@@ -88,23 +88,23 @@ public class SpaceManager : SingletonBehavior<SpaceManager> {
       v.x = 0f;
       ofo.rigidbody2D.velocity = v;
     }
-    StartCoroutine(Stoping());
+    StartCoroutine(Stopping());
   }
 
-  private IEnumerator Stoping() {
+  private IEnumerator Stopping() {
     m_isStopping = true;
     SingletonBehavior<FlammableManager>.Instance.UnflamAll();
     float currentTime = 0f;
-    GameObject go = Instantiate(SunPrefab) as GameObject;
-    go.transform.parent = transform;
+    GameObject sun = Instantiate(SunPrefab) as GameObject;
+    sun.transform.parent = transform;
     List<FlammableObjectControl> onfireObjs = SingletonBehavior<FlammableManager>.Instance.GetOnFireObjects();
     foreach (FlammableObjectControl ofo in onfireObjs) {
       if (ofo == null) {
         continue;
       }
-      go.transform.position = ofo.transform.position + SunOffset * 0.3f;
+      sun.transform.position = ofo.transform.position + SunOffset * 0.3f;
     }
-    Vector3 startPosition = go.transform.position;
+    Vector3 startPosition = sun.transform.position;
     while (currentTime <= STOP_TIME) {
       currentTime += Time.deltaTime;
       onfireObjs = SingletonBehavior<FlammableManager>.Instance.GetOnFireObjects();
@@ -114,7 +114,7 @@ public class SpaceManager : SingletonBehavior<SpaceManager> {
         }
         ofo.rigidbody2D.velocity = Vector2.Lerp(ofo.rigidbody2D.velocity, Vector2.zero, currentTime / STOP_TIME);
         ofo.rigidbody2D.angularVelocity = Mathf.Lerp(ofo.rigidbody2D.angularVelocity, 0f, currentTime / STOP_TIME);
-        go.transform.position = Vector3.Lerp(startPosition, ofo.transform.position + SunOffset, currentTime / STOP_TIME);
+        sun.transform.position = Vector3.Lerp(startPosition, ofo.transform.position + SunOffset, currentTime / STOP_TIME);
       }
       yield return null;
     }
@@ -125,7 +125,7 @@ public class SpaceManager : SingletonBehavior<SpaceManager> {
       }
       ofo.rigidbody2D.velocity = Vector2.zero;
       ofo.rigidbody2D.angularVelocity = 0f;
-      go.transform.position = ofo.transform.position + SunOffset;
+      sun.transform.position = ofo.transform.position + SunOffset;
     }
     m_hasStopped = true;
     TextModel model = new TextModel(TextType.Universe, FlammableManager.MAX_SPACE_HEIGHT);

@@ -372,9 +372,9 @@ public class CameraManager : SingletonBehavior<CameraManager> {
             foreach (BackgroundModel model in Backgrounds) {
                 if (model.Scale < ScaleManager.Instance.CurrentScale) {
                     model.BackgroundSprite.gameObject.SetActive(true);
-                    Color cleanBackgroudN = model.BackgroundSprite.color;
-                    cleanBackgroudN.a = 1;
-                    model.BackgroundSprite.color = cleanBackgroudN;
+                    Color backgroundColor = model.BackgroundSprite.color;
+                    backgroundColor.a = 1;
+                    model.BackgroundSprite.color = backgroundColor;
                 } else if (model.Scale == ScaleManager.Instance.CurrentScale) {
                     model.BackgroundSprite.gameObject.SetActive(true);
                     Color toxicColor = model.BackgroundSprite.color;

@@ -272,16 +272,16 @@ public class InputManager : SingletonBehavior<InputManager>
             else
             {
                 // Set button pressed if there is a moving finger in pad area
-                Vector2 n = currentFinger.position;
+                Vector2 position = currentFinger.position;
 
                 // Check horizontal position
                 int horizontalPress = 0;
-                if (n.x > PAD_CENTER_X * Screen.width + HORIZONTAL_BUFFER && SignalManager.HorizontalMovement != null)
+                if (position.x > PAD_CENTER_X * Screen.width + HORIZONTAL_BUFFER && SignalManager.HorizontalMovement != null)
                 {
                     SignalManager.HorizontalMovement(1, 1f);
                     horizontalPress = 1;
                 }
-                else if (n.x < PAD_CENTER_X * Screen.width - HORIZONTAL_BUFFER && SignalManager.HorizontalMovement != null)
+                else if (position.x < PAD_CENTER_X * Screen.width - HORIZONTAL_BUFFER && SignalManager.HorizontalMovement != null)
                 {
                     SignalManager.HorizontalMovement(-1, 1f);
                     horizontalPress = -1;
@@ -353,13 +353,13 @@ public class InputManager : SingletonBehavior<InputManager>
                     m_currentFingerId = -1;
                     if (m_currentTime < SWIPE_TIME_THRESHOLD)
                     {
-                        Vector2 n = currentFinger.position;
-                        if (Vector3.Distance(n, m_centerPos) >= MIN_POS_DELTA)
+                        Vector2 position = currentFinger.position;
+                        if (Vector3.Distance(position, m_centerPos) >= MIN_POS_DELTA)
                         {
-                            Vector2 u = (n - m_centerPos).normalized;
+                            Vector2 direction = (position - m_centerPos).normalized;
                             if (SignalManager.Charge != null)
                             {
-                                SignalManager.Charge(u);
+                                SignalManager.Charge(direction);
                             }
                         }
                         else
@@ -373,13 +373,12 @@ public class InputManager : SingletonBehavior<InputManager>
                 }
                 else
                 {
-                    Vector2 n = currentFinger.position;
-                    float i = (currentFinger.position.x - m_centerPos.x) / MAX_HORIZONTAL_DIS;
-                    int a = i > 0 ? 1 : -1;
-                    i = Mathf.Clamp(Mathf.Abs(i), 0.0f, 1f);
+                    float speedPercent = (currentFinger.position.x - m_centerPos.x) / MAX_HORIZONTAL_DIS;
+                    int direction = speedPercent > 0 ? 1 : -1;
+                    speedPercent = Mathf.Clamp(Mathf.Abs(speedPercent), 0.0f, 1f);
                     if (SignalManager.HorizontalMovement != null)
                     {
-                        SignalManager.HorizontalMovement(a, i);
+                        SignalManager.HorizontalMovement(direction, speedPercent);
                     }
 
                     // Detect if there is other fingers jump
@@ -430,13 +429,12 @@ public class InputManager : SingletonBehavior<InputManager>
             }
             else
             {
-                Vector2 n = currentFinger.position;
-                float i = (currentFinger.position.x - m_centerPos.x) / MAX_HORIZONTAL_DIS;
-                int a = i >0 ? 1 : -1;
-                i = Mathf.Clamp(Mathf.Abs(i), 0.0f, 1f);
+                float speedPercent = (currentFinger.position.x - m_centerPos.x) / MAX_HORIZONTAL_DIS;
+                int direction = speedPercent >0 ? 1 : -1;
+                speedPercent = Mathf.Clamp(Mathf.Abs(speedPercent), 0.0f, 1f);
                 if (SignalManager.HorizontalMovement != null)
                 {
-                    SignalManager.HorizontalMovement(a, i);
+                    SignalManager.HorizontalMovement(direction, speedPercent);
                 }
             }
         }
@@ -488,23 +486,23 @@ public class InputManager : SingletonBehavior<InputManager>
 			}
 		}
 
-        float r = Input.gyro.attitude.eulerAngles.z;
-        if (r >= 90 + BUFFER_ANGLE)
+        float angle = Input.gyro.attitude.eulerAngles.z;
+        if (angle >= 90 + BUFFER_ANGLE)
         {
-            float i = (r - 90 - BUFFER_ANGLE) / (MAX_ANGLE - 90 - BUFFER_ANGLE);
-            i = Mathf.Clamp(i, 0, 1);
+            float speedPercent = (angle - 90 - BUFFER_ANGLE) / (MAX_ANGLE - 90 - BUFFER_ANGLE);
+            speedPercent = Mathf.Clamp(speedPercent, 0, 1);
             if (SignalManager.HorizontalMovement != null)
             {
-                SignalManager.HorizontalMovement(-1, i);
+                SignalManager.HorizontalMovement(-1, speedPercent);
             }
         }
-        else if (r <= 90 - BUFFER_ANGLE)
+        else if (angle <= 90 - BUFFER_ANGLE)
         {
-            float i = (90 - BUFFER_ANGLE - r) / (90 - BUFFER_ANGLE - MIN_ANGLE);
-            i = Mathf.Clamp(i, 0, 1);
+            float speedPercent = (90 - BUFFER_ANGLE - angle) / (90 - BUFFER_ANGLE - MIN_ANGLE);
+            speedPercent = Mathf.Clamp(speedPercent, 0, 1);
             if (SignalManager.HorizontalMovement != null)
             {
-                SignalManager.HorizontalMovement(1, i);
+                SignalManager.HorizontalMovement(1, speedPercent);
             }
         }
     }

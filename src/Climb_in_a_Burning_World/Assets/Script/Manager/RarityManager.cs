@@ -109,17 +109,17 @@ public class RarityManager : SingletonBehavior<RarityManager>
         {
             if (names.Contains(group.Name)) allowed += group.Probability;
         }
-        float i = Random.Range(0f, allowed);
+        float roll = Random.Range(0f, allowed);
 
         foreach (var group in RarityGroups)
         {
-            if (i >= 0 && i <= group.Probability && names.Contains(group.Name))
+            if (roll >= 0 && roll <= group.Probability && names.Contains(group.Name))
             {
                 return group.Name;
             }
             else if (names.Contains(group.Name))
             {
-                i -= group.Probability;
+                roll -= group.Probability;
             }
         }
 

@@ -41,8 +41,8 @@ public class ResourceManager : SingletonBehavior<ResourceManager>
             }
             else
             {
-                GameObject a = Instantiate(m_pendingInstanObjects[0].Prefab, m_pendingInstanObjects[0].Position, m_pendingInstanObjects[0].Rotation) as GameObject;
-                a.transform.parent = m_pendingInstanObjects[0].Parent;
+                GameObject instance = Instantiate(m_pendingInstanObjects[0].Prefab, m_pendingInstanObjects[0].Position, m_pendingInstanObjects[0].Rotation) as GameObject;
+                instance.transform.parent = m_pendingInstanObjects[0].Parent;
             }
             m_pendingInstanObjects.RemoveAt(0);
         }
@@ -63,10 +63,10 @@ public class ResourceManager : SingletonBehavior<ResourceManager>
 
     public GameObject InstantiateObjectImmediate(GameObject prefab, Vector3 position, Quaternion rotation, Transform parent)
     {
-        GameObject a = Instantiate(prefab, position, rotation) as GameObject;
-        a.transform.parent = parent;
+        GameObject instance = Instantiate(prefab, position, rotation) as GameObject;
+        instance.transform.parent = parent;
 
-        return a;
+        return instance;
     }
 
     public void DestroyObjectAsync(GameObject gameObject)

@@ -88,13 +88,13 @@ public class ScaleManager : SingletonBehavior<ScaleManager>
             UnityEngine.Debug.LogError("[ScaleManager] Can't find scale " + scale.ToString() + ", failed to get previous scale.");
             return scale;
         }
-        int nextIndex = (index - 1 + scales.Count) % scales.Count;
-        if (scales[nextIndex] <= WorldScales.NONE || scales[nextIndex] >= WorldScales.SCALE_LAST_VALUE)
+        int previousIndex = (index - 1 + scales.Count) % scales.Count;
+        if (scales[previousIndex] <= WorldScales.NONE || scales[previousIndex] >= WorldScales.SCALE_LAST_VALUE)
         {
             return scale;
         }
 
-        return scales[nextIndex];
+        return scales[previousIndex];
     }
 
     #endregion
