@@ -439,9 +439,7 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 			if(blockControl != null) {
 				if(blockControl.BlockWidth >= 0f) {
 					// adjust block
-					float delta = blockControl.BlockWidth;
-					delta *= 0.99f;
-					blockWidth = delta + blockControl.LeftMost;
+					blockWidth = blockControl.BlockWidth * 0.99f + blockControl.LeftMost;
 					m_generateStartPosX -= blockControl.LeftMost;
 				}
 
@@ -574,8 +572,7 @@ public class FlammableManager : SingletonBehavior<FlammableManager>
 		float remainingPercentage = 1f - ChangeTypePercent / 100f;
 		if (random > remainingPercentage) {
 			// change type
-			BlockType newType = EnvironmentModel.ChangeType(curEnviron.Type);
-			curEnviron.Type = newType;
+			curEnviron.Type = EnvironmentModel.ChangeType(curEnviron.Type);
 			m_consecutiveNum = 1;
 			return curEnviron;
 		} else if (random < remainingPercentage * ChangeHeroPercent / 100f) {

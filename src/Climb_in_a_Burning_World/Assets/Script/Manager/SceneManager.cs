@@ -26,12 +26,10 @@ public class SceneManager : SingletonBehavior<SceneManager>
     public SceneManager()
         :base()
     {
-        Dictionary<string, string> links = new Dictionary<string, string>();
-        links.Add(OPEN_SCENE, LOAD_SCENE);
-        links.Add(LOAD_SCENE, MAIN_SCENE);
-        links.Add(MAIN_SCENE, END_SCENE);
-        links.Add(END_SCENE, MAIN_SCENE);
-        m_sceneLinks = links;
+        m_sceneLinks.Add(OPEN_SCENE, LOAD_SCENE);
+        m_sceneLinks.Add(LOAD_SCENE, MAIN_SCENE);
+        m_sceneLinks.Add(MAIN_SCENE, END_SCENE);
+        m_sceneLinks.Add(END_SCENE, MAIN_SCENE);
     }
     #endregion
 
