@@ -4,7 +4,7 @@ using UnityEngine;
 public class BurningJobTests
 {
     [Fact]
-    public void B1_TitleMenu_SwitchesOptionsKeepsThemAndPlays()
+    public void TitleMenu_SwitchesOptionsKeepsThemAndPlays()
     {
         Game.Burning(SceneManager.OPEN_SCENE);
         Assert.True(Game.Shows("play"));
@@ -22,7 +22,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B2_Loading_WaitsForTheAssetsThenOpensTheMainScene()
+    public void Loading_WaitsForTheAssetsThenOpensTheMainScene()
     {
         Game.Burning(SceneManager.LOAD_SCENE);
         Assert.True(Game.Shows("lighting the fire..."));
@@ -36,7 +36,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B3_Play_RollsJumpsBurnsFuelAndTheCameraFollows()
+    public void Play_RollsJumpsBurnsFuelAndTheCameraFollows()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(5);
@@ -56,7 +56,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B4_BurningSpreads_ToWhatTheFireTouches()
+    public void BurningSpreads_ToWhatTheFireTouches()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(2);
@@ -75,7 +75,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B5_TemperatureTiers_TurnObjectsFlammableAndBack()
+    public void TemperatureTiers_TurnObjectsFlammableAndBack()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         FlammableObjectControl treasure = Game.Place<FlammableObjectControl>(BurningScenes.Tiered("Vase", WorldScales.SCALE1), -3f, 0.4f);
@@ -97,7 +97,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B6_LevelGeneration_FillsBlocksAheadAndRemovesThoseBehind()
+    public void LevelGeneration_FillsBlocksAheadAndRemovesThoseBehind()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(2);
@@ -120,7 +120,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B7_ScaleUp_AtTheTopTemperatureTheTriggerObjectGrowsTheWorld()
+    public void ScaleUp_AtTheTopTemperatureTheTriggerObjectGrowsTheWorld()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(3);
@@ -141,7 +141,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B8_GameOver_SavesTheScoreAndShowsItThenPlaysAgain()
+    public void GameOver_SavesTheScoreAndShowsItThenPlaysAgain()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         TextManager.CurrentDeathTimes = 3;
@@ -159,7 +159,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B9_Messages_AtTheStartAndWhenPassingASpecialObject()
+    public void Messages_AtTheStartAndWhenPassingASpecialObject()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(70);
@@ -172,7 +172,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B10_Pause_StopsTimeAndRestartsFromTheMenu()
+    public void Pause_StopsTimeAndRestartsFromTheMenu()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(3);
@@ -188,7 +188,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B11_Space_FliesToHeightFiftyMeetsTheSunAndGoesHome()
+    public void Space_FliesToHeightFiftyMeetsTheSunAndGoesHome()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(3);
@@ -209,7 +209,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B12_Hazards_WaterDrainsFuelShrinksAndDouses()
+    public void Hazards_WaterDrainsFuelShrinksAndDouses()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(2);
@@ -231,7 +231,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B13_TouchControls_PadAndJumpButtonsAndTheCheat()
+    public void TouchControls_PadAndJumpButtonsAndTheCheat()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(3);
@@ -253,7 +253,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B14_Sound_MusicPerZoneAndEffectsObeyTheMenu()
+    public void Sound_MusicPerZoneAndEffectsObeyTheMenu()
     {
         Game.Burning(SceneManager.OPEN_SCENE);
         Game.Press(KeyCode.DownArrow);
@@ -276,7 +276,7 @@ public class BurningJobTests
     }
 
     [Fact]
-    public void B15_EditorMenuCalls_EachWorksWhenCalled()
+    public void EditorMenuCalls_EachWorksWhenCalled()
     {
         Game.Burning(SceneManager.MAIN_SCENE);
         Game.Frames(2);

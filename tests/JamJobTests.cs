@@ -6,7 +6,7 @@ public class JamJobTests
     private static int FiresShown(CharactorControl c) { return c.Fires.Count(f => f.activeSelf); }
 
     [Fact]
-    public void J1_Title_AnArrowFadesOutAndStartsTheLevel()
+    public void Title_AnArrowFadesOutAndStartsTheLevel()
     {
         Game.Jam(0);
         Assert.True(Game.Shows("[Title]"));
@@ -18,7 +18,7 @@ public class JamJobTests
     }
 
     [Fact]
-    public void J2_RollingFlame_TipsOverJumpsAndPaysLives()
+    public void RollingFlame_TipsOverJumpsAndPaysLives()
     {
         Game.Jam(1);
         Game.Frames(5);
@@ -39,7 +39,7 @@ public class JamJobTests
     }
 
     [Fact]
-    public void J3_PassingTheFlame_LightsTheCalenderWhichFliesUp()
+    public void PassingTheFlame_LightsTheCalenderWhichFliesUp()
     {
         Game.Jam(1);
         Game.Frames(5);
@@ -58,7 +58,7 @@ public class JamJobTests
     }
 
     [Fact]
-    public void J4_TheLight_TurnsObstaclesFlammableForElevenSeconds()
+    public void TheLight_TurnsObstaclesFlammableForElevenSeconds()
     {
         Game.Jam(1);
         Game.Frames(5);
@@ -75,7 +75,7 @@ public class JamJobTests
     }
 
     [Fact]
-    public void J5_TheEnd_ShowsTheDamageAndPlaysAgain()
+    public void TheEnd_ShowsTheDamageAndPlaysAgain()
     {
         Game.Jam(1);
         Game.Frames(5);
