@@ -95,12 +95,12 @@ public class CameraManager : SingletonBehavior<CameraManager> {
 	}
 
     private void OnEnable() {
-        SignalManager.WorldScaleChanged -= onWorldScaleChanged;
-        SignalManager.WorldScaleChanged += onWorldScaleChanged;
+        SignalManager.WorldScaleChanged -= OnWorldScaleChanged;
+        SignalManager.WorldScaleChanged += OnWorldScaleChanged;
     }
 
     private void OnDisable() {
-        SignalManager.WorldScaleChanged -= onWorldScaleChanged;
+        SignalManager.WorldScaleChanged -= OnWorldScaleChanged;
     }
 
     void Start() {
@@ -320,7 +320,7 @@ public class CameraManager : SingletonBehavior<CameraManager> {
         }
     }
 
-    private void onWorldScaleChanged(WorldScales fromScale, WorldScales toScale) {
+    private void OnWorldScaleChanged(WorldScales fromScale, WorldScales toScale) {
         m_targetSize = DEFAULT_SIZE * (int)toScale;
     }
 
