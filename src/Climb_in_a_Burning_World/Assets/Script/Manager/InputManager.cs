@@ -36,8 +36,8 @@ public class InputManager : SingletonBehavior<InputManager>
     private static TouchScreenScheme m_touchScheme = TouchScreenScheme.BinaryPad;
 
     // Pad position.
-    private static Vector2 m_defaultPadPos { get { return new Vector2(PAD_CENTER_X * Screen.width, Screen.height * 0.8f); } }
-    private static Vector2 m_defaultJumpPos { get { return new Vector2((1f - PAD_CENTER_X) * Screen.width, Screen.height * 0.8f); } }
+    private static Vector2 DefaultPadPos { get { return new Vector2(PAD_CENTER_X * Screen.width, Screen.height * 0.8f); } }
+    private static Vector2 DefaultJumpPos { get { return new Vector2((1f - PAD_CENTER_X) * Screen.width, Screen.height * 0.8f); } }
 
     public static TouchScreenScheme TouchScheme
     {
@@ -49,16 +49,16 @@ public class InputManager : SingletonBehavior<InputManager>
             {
                 if (m_touchScheme == TouchScreenScheme.BinaryPad)
                 {
-                    SingletonBehavior<UIManager>.Instance.ShowPadButton(m_defaultPadPos, -1);
+                    SingletonBehavior<UIManager>.Instance.ShowPadButton(DefaultPadPos, -1);
                     if (!SingletonBehavior<ScaleManager>.Instance.IsInSpace)
                     {
-                        SingletonBehavior<UIManager>.Instance.ShowJumpButton(m_defaultJumpPos,-1);
+                        SingletonBehavior<UIManager>.Instance.ShowJumpButton(DefaultJumpPos,-1);
                     }
                 }
                 else
                 {
-                    SingletonBehavior<UIManager>.Instance.ShowPadButton(m_defaultPadPos, 0f);
-                    SingletonBehavior<UIManager>.Instance.ShowJumpButton(m_defaultJumpPos, 0f);
+                    SingletonBehavior<UIManager>.Instance.ShowPadButton(DefaultPadPos, 0f);
+                    SingletonBehavior<UIManager>.Instance.ShowJumpButton(DefaultJumpPos, 0f);
                 }
             }
         }
@@ -289,7 +289,7 @@ public class InputManager : SingletonBehavior<InputManager>
                 SingletonBehavior<UIManager>.Instance.SetPadButtonPress(horizontalPress);
 
                 // Show pad at default position
-                SingletonBehavior<UIManager>.Instance.ShowPadButton(m_defaultPadPos, BUTTON_SHOW_TIME);
+                SingletonBehavior<UIManager>.Instance.ShowPadButton(DefaultPadPos, BUTTON_SHOW_TIME);
                 
             }
         }
@@ -325,7 +325,7 @@ public class InputManager : SingletonBehavior<InputManager>
                 if (!SingletonBehavior<ScaleManager>.Instance.IsInSpace)
                 {
                     SingletonBehavior<UIManager>.Instance.SetJumpButtonPress(true);
-                    SingletonBehavior<UIManager>.Instance.ShowJumpButton(m_defaultJumpPos, BUTTON_SHOW_TIME);
+                    SingletonBehavior<UIManager>.Instance.ShowJumpButton(DefaultJumpPos, BUTTON_SHOW_TIME);
                 }
 
                 break;
